@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class Canvas : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+	DontDestroyOnLoad(gameObject);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

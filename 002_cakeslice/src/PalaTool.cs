@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PalaTool : BaseTerrainTool {
+
+	// Use this for initialization
+	void Start () {
+        Debug.Log("Hola");
+	}
+	
+}

@@ -1,0 +1,814 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+
+public class PlayerControl : MonoBehaviour
+{
+	public delegate void OnDiggingEventHandler(cuboExcavar digSelected);
+
+	public delegate void OnToucheOrMouseDownEventHandler();
+
+	public delegate void OnAvatarChangedHandler();
+
+	public delegate void OnBotTouchedEventHandler();
+
+	public delegate void OnPlayerTakeItem(string name);
+
+	public delegate void OnAvatarReachedNPC(string name);
+
+	public Animation anim;
+
+	public Animation nachoAnim;
+
+	public Animation patoAnim;
+
+	protected string correctTag = "WorldMap";
+
+	protected Vector3 pointSelected;
+
+	private Vector3 directionSelected;
+
+	public GameObject markerPrefab;
+
+	public GameObject marker;
+
+	protected CharacterMotor motor;
+
+	protected NavMeshAgent agent;
+
+	protected Camera_in_formation camera;
+
+	private LevelManager levelManager;
+
+	private GameObject digSelected;
+
+	private Text _toolNeeded;
+
+	public const int GO_DIG = 0;
+
+	public const int FREE = 1;
+
+	public const int DIGGING = 2;
+
+	public const int HAMMERING = 3;
+
+	public const int WALKING = 6;
+
+	public const int IDLE = 5;
+
+	private List<GameObject> inCollider = new List<GameObject>();
+
+	protected int currentState = 1;
+
+	private Dictionary<string, string> inventory = new Dictionary<string, string>();
+
+	private bool allowedToDig = true;
+
+	private bool inWater;
+
+	public OnDiggingEventHandler OnDigged;
+
+	public OnToucheOrMouseDownEventHandler TouchedOrMouseDown;
+
+	public OnAvatarChangedHandler OnAvatarChanged;
+
+	public OnBotTouchedEventHandler BotTouched;
+
+	public OnPlayerTakeItem PlayerTakenItem;
+
+	public OnAvatarReachedNPC AvatarReachedNPC;
+
+	private string npcNameTouched;
+
+	private bool gotoNPC;
+
+	private bool gotoPickupItem;
+
+	private string pickupItemTouched;
+
+	private PlayerNode player;
+
+	private bool isWalking;
+
+	private FXManager.SFX currentWalkSound;
+
+	private FXManager.SFX walkSoundScene = FXManager.SFX.PASOS_ARENA;
+
+	private float currentWalkSpeed = 2f;
+
+	protected bool active = true;
+
+	private void Awake()
+	{
+		player = SaveProgress.PlayerSaved;
+		if (player != null)
+		{
+			string[] inventory = player.inventory;
+			foreach (string text in inventory)
+			{
+				if (text != string.Empty)
+				{
+					this.inventory.Add(text, text);
+				}
+				UnityEngine.Debug.Log("item que tengo:" + text);
+			}
+		}
+		motor = GetComponent<CharacterMotor>();
+		agent = GetComponent<NavMeshAgent>();
+	}
+
+	protected virtual void Start()
+	{
+		camera = GameObject.Find("Main Camera").GetComponent<Camera_in_formation>();
+		marker = UnityEngine.Object.Instantiate(markerPrefab);
+		marker.gameObject.transform.position = pointSelected;
+		marker.layer = 9;
+		marker.SetActive(value: false);
+		SetAvatarSelected();
+		GameObject gameObject = GameObject.Find("toolNeeded");
+		if ((bool)gameObject)
+		{
+			_toolNeeded = gameObject.transform.GetComponent<Text>();
+		}
+		SetState(5);
+		SetNoPointSelected();
+	}
+
+	protected virtual void Update()
+	{
+		if (!active)
+		{
+			return;
+		}
+		if ((currentState == 5 || currentState == 6) && !UICheck.IsTouchingUI())
+		{
+			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
+			{
+				SetSelectedPoint();
+				OnTouchedOrMouseDown();
+			}
+			else if (Input.GetMouseButtonDown(0))
+			{
+				SetSelectedPoint();
+				OnTouchedOrMouseDown();
+			}
+		}
+		if (isWalking)
+		{
+			if (inWater)
+			{
+				currentWalkSound = FXManager.SFX.PASOS_AGUA;
+			}
+			else
+			{
+				currentWalkSound = walkSoundScene;
+			}
+		}
+		if ((bool)agent)
+		{
+			if (agent.remainingDistance <= agent.stoppingDistance)
+			{
+				if (currentState == 2 || currentState == 3)
+				{
+					return;
+				}
+				if (currentState == 0)
+				{
+					MonoBehaviour.print("llegó");
+					if (_toolNeeded.text == "shovel")
+					{
+						SetState(2);
+					}
+					else
+					{
+						SetState(3);
+					}
+				}
+				else if (currentState != 5)
+				{
+					SetState(5);
+				}
+				marker.gameObject.SetActive(value: false);
+				marker.layer = 8;
+				isWalking = false;
+			}
+			else if (currentState != 6 && currentState != 0)
+			{
+				SetState(6);
+			}
+		}
+	}
+
+	private void OnTouchedOrMouseDown()
+	{
+		if (TouchedOrMouseDown != null)
+		{
+			TouchedOrMouseDown();
+		}
+	}
+
+	private void OnDialogOver()
+	{
+		levelManager.GetOutOfHere();
+	}
+
+	protected virtual void FixedUpdate()
+	{
+	}
+
+	private void OnDrawGizmosSelected()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Gizmos.color = Color.yellow;
+			Gizmos.DrawSphere(position, 0.1f);
+		}
+	}
+
+	protected virtual void OnTriggerEnter(Collider other)
+	{
+		if (other.tag == "FollowBottom")
+		{
+			camera.SetState(2);
+		}
+		else if (other.tag == "DigSite")
+		{
+			if (!other.GetComponent<cuboExcavar>().Digged && !CanDig.Contains(other.transform.gameObject))
+			{
+				inCollider.Add(other.gameObject);
+			}
+		}
+		else if (other.tag == "NPC")
+		{
+			if (gotoNPC && npcNameTouched == other.transform.name)
+			{
+				gotoNPC = false;
+				OnNPCReached(npcNameTouched);
+			}
+			SetNoPointSelected();
+		}
+		else if (other.tag == "PickupItem")
+		{
+			if (gotoPickupItem && pickupItemTouched == other.transform.name)
+			{
+				gotoPickupItem = false;
+				OnTakenItem(pickupItemTouched);
+				SetNoPointSelected();
+			}
+		}
+		else if (other.tag == "BotPlayer")
+		{
+			SetNoPointSelected();
+		}
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+		if (other.tag == "FollowBottom")
+		{
+			camera.SetState(0);
+		}
+		else if (other.tag == "DigSite")
+		{
+			inCollider.Remove(other.gameObject);
+		}
+	}
+
+	private void OnFall()
+	{
+		if ((bool)anim["OnFall"])
+		{
+			anim.CrossFade("Fall", 0.3f);
+		}
+	}
+
+	private void OnJump()
+	{
+		if ((bool)anim["OnJump"])
+		{
+			anim.CrossFade("Jump", 0.3f);
+		}
+	}
+
+	private void OnLand()
+	{
+		if ((bool)anim["Idle"])
+		{
+			anim.CrossFade("Idle", 0f);
+			anim["Idle"].speed = 2f;
+		}
+	}
+
+	protected virtual void OnVictory()
+	{
+		if ((bool)anim["Victory"])
+		{
+			motor.NotAnim = false;
+			anim.CrossFade("Victory", 0.5f);
+			anim["Victory"].speed = 1f;
+			OnDisableAnims();
+		}
+	}
+
+	private void OnRun()
+	{
+		if ((bool)anim["Walk"])
+		{
+			anim.CrossFade("Walk", 0.2f);
+			anim["Walk"].speed = currentWalkSpeed;
+		}
+	}
+
+	protected virtual void OnDig()
+	{
+		if ((bool)anim["Digging"])
+		{
+			motor.NotAnim = false;
+			anim.CrossFade("Digging", 0f);
+			anim["Digging"].speed = 1.5f;
+			UnityEngine.Debug.Log("OnDig");
+			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", doAnim: true);
+		}
+	}
+
+	protected virtual void OnHammer()
+	{
+		if ((bool)anim["Hammering"])
+		{
+			motor.NotAnim = false;
+			anim.CrossFade("Hammering", 0f);
+			anim["Hammering"].speed = 1.5f;
+			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", doAnim: true);
+		}
+	}
+
+	protected virtual void SetSelectedPoint()
+	{
+		if (UICheck.IsTouchingUI())
+		{
+			return;
+		}
+		marker.SetActive(value: false);
+		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+		RaycastHit hitInfo = default(RaycastHit);
+		int mask = LayerMask.GetMask("NPC");
+		if (Physics.Raycast(ray, out hitInfo, 100f, mask) && hitInfo.transform.tag == "NPC")
+		{
+			TouchedNPC(hitInfo);
+			StopWalking();
+			return;
+		}
+		int mask2 = LayerMask.GetMask("PickupItem");
+		if (Physics.Raycast(ray, out hitInfo, 100f, mask2) && hitInfo.transform.tag == "PickupItem")
+		{
+			TakenItem(hitInfo);
+			StopWalking();
+			return;
+		}
+		int mask3 = LayerMask.GetMask("Player");
+		if (Physics.Raycast(ray, out hitInfo, 100f, mask3) && hitInfo.transform.tag == "BotPlayer")
+		{
+			if (BotTouched != null)
+			{
+				BotTouched();
+			}
+			return;
+		}
+		int mask4 = LayerMask.GetMask("walkable_area");
+		if (Physics.Raycast(ray, out hitInfo, 100f, mask4) && hitInfo.transform.tag == correctTag)
+		{
+			isWalking = true;
+			gotoNPC = false;
+			pointSelected = hitInfo.point;
+			SetAgentDestination(pointSelected);
+			SetState(6);
+			marker.gameObject.transform.position = new Vector3(pointSelected.x, pointSelected.y + 0.4f, pointSelected.z);
+		}
+	}
+
+	protected virtual void TouchedNPC(RaycastHit hit)
+	{
+		npcNameTouched = hit.transform.name;
+		SetNoPointSelected();
+		OnNPCReached(npcNameTouched);
+		if ((bool)hit.transform.GetComponent<SebaControl>())
+		{
+			hit.transform.GetComponent<SebaControl>().SetNoPointSelected();
+		}
+		hit.transform.LookAt(new Vector3(base.transform.position.x, hit.transform.position.y, base.transform.position.z));
+		base.transform.LookAt(new Vector3(hit.transform.position.x, base.transform.position.y, hit.transform.position.z));
+	}
+
+	protected virtual void TakenItem(RaycastHit hit)
+	{
+		pickupItemTouched = hit.transform.name;
+		OnTakenItem(pickupItemTouched);
+	}
+
+	private void OnTakenItem(string item)
+	{
+		if (PlayerTakenItem != null)
+		{
+			UnityEngine.Debug.Log("item taken" + item);
+			PlayerTakenItem(item);
+		}
+	}
+
+	public void GiveItem(PickupItem pickedup)
+	{
+		bool flag = false;
+		string[] itemsGained = pickedup.ItemsGained;
+		foreach (string text in itemsGained)
+		{
+			if (!inventory.ContainsKey(text))
+			{
+				inventory.Add(text, text);
+				flag = true;
+				SaveProgress.UnlockNodePages(text, true);
+			}
+		}
+		if (flag)
+		{
+			UpdateInventoryOnDisk();
+		}
+	}
+
+	public void GiveItem(string item)
+	{
+		bool flag = false;
+		if (!inventory.ContainsKey(item))
+		{
+			inventory.Add(item, item);
+			flag = true;
+			SaveProgress.UnlockNodePages(item, true);
+		}
+		if (flag)
+		{
+			UpdateInventoryOnDisk();
+		}
+	}
+
+	private void UpdateInventoryOnDisk()
+	{
+		string[] array = new string[inventory.Count];
+		int num = 0;
+		foreach (string key in inventory.Keys)
+		{
+			array[num] = inventory[key];
+			num++;
+		}
+		player.inventory = array;
+		SaveProgress.PlayerSaved = player;
+	}
+
+	public bool HasItem(string item)
+	{
+		if (inventory.Count <= 0)
+		{
+			return false;
+		}
+		return inventory.ContainsKey(item);
+	}
+
+	protected virtual void SetNoPointSelected()
+	{
+		SetState(5);
+		if ((bool)marker)
+		{
+			marker.gameObject.SetActive(value: false);
+			marker.layer = 8;
+		}
+		isWalking = false;
+	}
+
+	protected void SetAgentDestination(Vector3 point)
+	{
+		agent.destination = point;
+	}
+
+	protected void AgentDestinationReached()
+	{
+	}
+
+	public GameObject GetNearesDigSite()
+	{
+		GameObject result = null;
+		float num = 2.14748365E+09f;
+		foreach (GameObject item in inCollider)
+		{
+			if (!item.GetComponent<cuboExcavar>().Digged)
+			{
+				float num2 = Vector3.Distance(item.transform.position, this.transform.position);
+				if (num2 <= num)
+				{
+					num = num2;
+					result = item;
+				}
+			}
+		}
+		return result;
+	}
+
+	public virtual void SetState(int newState)
+	{
+		currentState = newState;
+		switch (currentState)
+		{
+		case 0:
+			digSelected = GetNearesDigSite();
+			if ((bool)digSelected)
+			{
+				pointSelected = digSelected.transform.position;
+			}
+			if ((bool)marker)
+			{
+				marker.gameObject.transform.position = pointSelected;
+			}
+			SetAgentDestination(pointSelected);
+			OnRun();
+			break;
+		case 2:
+			if ((bool)agent)
+			{
+				agent.destination = base.transform.position;
+			}
+			OnDig();
+			StartCoroutine(DigCoroutine());
+			break;
+		case 5:
+			motor.NotAnim = true;
+			OnDisableAnims();
+			if ((bool)anim["Idle"])
+			{
+				anim.CrossFade("Idle", 0.8f);
+				anim["Idle"].speed = 2f;
+			}
+			break;
+		case 3:
+			if ((bool)agent)
+			{
+				agent.destination = base.transform.position;
+			}
+			OnHammer();
+			StartCoroutine(HammerCoroutine());
+			break;
+		case 6:
+			if ((bool)marker)
+			{
+				marker.SetActive(value: true);
+			}
+			OnRun();
+			break;
+		}
+	}
+
+	protected virtual void OnDisableAnims()
+	{
+		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", doAnim: false);
+		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", doAnim: false);
+	}
+
+	protected virtual IEnumerator HammerCoroutine()
+	{
+		cuboExcavar placeToDig = digSelected.GetComponent<cuboExcavar>();
+		yield return WaitForAnimation(anim, "Hammering");
+		SetState(5);
+		DigResult(placeToDig);
+	}
+
+	protected virtual IEnumerator DigCoroutine()
+	{
+		cuboExcavar placeToDig = digSelected.GetComponent<cuboExcavar>();
+		placeToDig.RegisterTo(GameObject.Find(GameObject.Find("toolNeeded").transform.GetComponent<Text>().text).GetComponent<ToolsParticleManager>());
+		yield return WaitForAnimation(anim, "Digging");
+		DigResult(placeToDig);
+	}
+
+	protected virtual void DigResult(cuboExcavar placeToDig)
+	{
+		if (placeToDig.Dig())
+		{
+			OnDiggedGround(placeToDig);
+			digSelected = null;
+			if (placeToDig.HasFossil)
+			{
+				UnityEngine.Debug.Log("tiene");
+				GameDialogManager.Instance.OnDialogOver += OnDialogOver;
+				GameDialogManager.Instance.ShowDialog("str_fm_found_bones", true);
+				StartCoroutine(VictoryCoroutine());
+			}
+			else
+			{
+				SetState(5);
+				UnityEngine.Debug.Log("no tiene");
+			}
+		}
+	}
+
+	protected IEnumerator VictoryCoroutine()
+	{
+		OnVictory();
+		yield return WaitForAnimation(anim, "Victory");
+		SetState(5);
+	}
+
+	protected virtual IEnumerator WaitForAnimation(Animation animation, string animName)
+	{
+		do
+		{
+			yield return null;
+		}
+		while (animation.isPlaying && (bool)animation.GetClip(animName));
+	}
+
+	public void Dig()
+	{
+		if ((bool)GetNearesDigSite())
+		{
+			SetState(0);
+		}
+		else
+		{
+			SetNoPointSelected();
+		}
+	}
+
+	private void OnDiggedGround(cuboExcavar digSelected)
+	{
+		if (OnDigged != null)
+		{
+			inCollider.Remove(digSelected.transform.gameObject);
+			OnDigged(digSelected);
+		}
+	}
+
+	protected virtual void SetAvatarSelected()
+	{
+		if (!(SaveProgress.PlayerSaved != null))
+		{
+			return;
+		}
+		GameObject gameObject;
+		GameObject gameObject2;
+		if (SaveProgress.PlayerSaved.Name == SaveProgress.Player.Pato.ToString())
+		{
+			gameObject = base.transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+			gameObject2 = base.transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+			anim = patoAnim;
+		}
+		else
+		{
+			gameObject = base.transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+			gameObject2 = base.transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+			anim = nachoAnim;
+		}
+		gameObject.SetActive(value: true);
+		gameObject2.SetActive(value: false);
+		OnPlayerAvatarChanged();
+	}
+
+	public void OnPlayerAvatarChanged()
+	{
+		if (OnAvatarChanged != null)
+		{
+			OnAvatarChanged();
+		}
+	}
+
+	public void OnNPCReached(string name)
+	{
+		if (AvatarReachedNPC != null)
+		{
+			AvatarReachedNPC(name);
+		}
+	}
+
+	public void SetSpeedWater()
+	{
+		motor.MaxForwardSpeedMovement = 1.5f;
+		currentWalkSpeed = 1.5f;
+		if ((bool)agent)
+		{
+			agent.speed = currentWalkSpeed;
+		}
+	}
+
+	public void SetSpeedGround()
+	{
+		motor.MaxForwardSpeedMovement = 2f;
+		currentWalkSpeed = 2f;
+		if ((bool)agent)
+		{
+			agent.speed = currentWalkSpeed;
+		}
+	}
+
+	public Vector3 PointSelected
+	{
+		get
+		{
+			return pointSelected;
+		}
+		set
+		{
+			pointSelected = value;
+		}
+	}
+
+	public Vector3 DirectionSelected
+	{
+		get
+		{
+			return directionSelected;
+		}
+		set
+		{
+			directionSelected = value;
+		}
+	}
+
+	public LevelManager LevelManager
+	{
+		set
+		{
+			levelManager = value;
+		}
+	}
+
+	public List<GameObject> CanDig => inCollider;
+
+	public GameObject DigSelected => digSelected;
+
+	public bool InWater
+	{
+		get
+		{
+			return inWater;
+		}
+		set
+		{
+			inWater = value;
+		}
+	}
+
+	public int CurrentState => currentState;
+
+	public Dictionary<string, string> Inventory => inventory;
+
+	public bool AllowedToDig
+	{
+		get
+		{
+			return allowedToDig;
+		}
+		set
+		{
+			allowedToDig = value;
+		}
+	}
+
+	public bool IsWalking => isWalking;
+
+	public FXManager.SFX CurrentWalkSound
+	{
+		get
+		{
+			return currentWalkSound;
+		}
+		set
+		{
+			currentWalkSound = value;
+		}
+	}
+
+	public FXManager.SFX WalkSoundScene
+	{
+		get
+		{
+			return walkSoundScene;
+		}
+		set
+		{
+			walkSoundScene = value;
+		}
+	}
+
+	public void StopWalking()
+	{
+		SetNoPointSelected();
+		if ((bool)agent)
+		{
+			agent.destination = base.transform.position;
+		}
+	}
+
+	public void OnGalleryEvent(bool open)
+	{
+		active = !open;
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class WalkAnimEvents : MonoBehaviour
+{
+	public PlayerControl playerControl;
+
+	protected virtual void Start()
+	{
+		playerControl = base.transform.parent.transform.parent.GetComponent<PlayerControl>();
+	}
+
+	public virtual void WalkNoise()
+	{
+		if (playerControl.IsWalking)
+		{
+			FXManager.SFX currentWalkSound = playerControl.CurrentWalkSound;
+			float volume = 0.07f;
+			if (playerControl.InWater)
+			{
+				volume = 0.13f;
+			}
+			FXManager.Instance.Play(currentWalkSound, oneShot: false, volume);
+		}
+	}
+}
