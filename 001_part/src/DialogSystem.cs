@@ -1,3 +1,14 @@
+/*
+ * The game's dialog box (GameDialogManager, in the file of the DialogSystem it grew from). One
+ * instance lasts across scenes; Initialize loads the active scene's dialogs from "game_dialogs"
+ * (entries whose scene_id is the scene's build index) and binds the box to the scene's
+ * "GameDialog" container, or to the one set through dialogContainer. ShowDialog types a keyed
+ * dialog letter by letter with the speaker's portrait and name; a tap shows the key's next part
+ * ("_1", "_2"...) or closes it, and a dialog asked while another shows waits its turn. A question
+ * waits for yes or no, which OnQuestionOver's handlers get once; OnDialogOver's handlers run once
+ * when the box closes. A talk action sent through ProgressManager shows the dialog keyed by its
+ * description.
+ */
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
@@ -6,7 +17,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 
 
-public class DialogSystem : MonoBehaviour
+public class GameDialogManager : MonoBehaviour
 {
     public class CharacterDialog
     {
@@ -68,6 +79,22 @@ public class DialogSystem : MonoBehaviour
 
     public delegate void DialogSystemEvent(bool answer);
 
+    public delegate void DialogOverEvent();
+
+    public DialogOverEvent OnDialogOver;
+
+    private static GameDialogManager instance;
+
+    public bool ContainerSet;
+
+    UnityAction answerYes;
+    UnityAction answerNo;
+    UnityAction skipDialogs;
+    GameObject skipButton;
+    bool skipOption;
+    GameAction lastTalk;
+    Queue<string> pendingDialogs = new Queue<string>();
+
     public Transform _container;
     public List<Sprite> characterPortraits;
 
@@ -110,29 +137,59 @@ public class DialogSystem : MonoBehaviour
     void Awake()
     {
         ManageJSONFile();
-        Initialize();
-        AddLoadedDialogs();
+        answerYes = () => { OnQuestionAnswered(true); };
+        answerNo = () => { OnQuestionAnswered(false); };
+        skipDialogs = CloseDialog;
         if (this.autoStart)
         {
+            Initialize();
             Show();
+        }
+    }
+
+    public static GameDialogManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/Managers/GameDialogManager"));
+                instance = go.GetComponent<GameDialogManager>();
+                instance.name = "GameDialogManager";
+                DontDestroyOnLoad(go);
+            }
+            return instance;
         }
     }
 
     void ManageJSONFile()
     {
-        if (DialogSystem.encodedJSON == null)
+        if (GameDialogManager.encodedJSON == null)
         {
-            DialogSystem.encodedJSON = LoadResourceTextfile("game_dialogs");
+            GameDialogManager.encodedJSON = LoadResourceTextfile("game_dialogs");
         }
-        JSONObject jsonObject = new JSONObject(DialogSystem.encodedJSON);
-        DialogSystem.jDialogs = jsonObject.list[0];
+        JSONObject jsonObject = new JSONObject(GameDialogManager.encodedJSON);
+        GameDialogManager.jDialogs = jsonObject.list[0];
     }
 
-    void Initialize()
+    public void Initialize()
     {
         dialogs = new List<CharacterDialog>();
         altDialogs = new List<CharacterDialog>();
         additionalLines = new List<string>();
+        AddLoadedDialogs();
+
+        ProgressManager.Instance.ActionSent -= OnActionSent;
+        ProgressManager.Instance.ActionSent += OnActionSent;
+
+        // Already bound to a container that is still there: the box keeps what it shows.
+        if (ContainerSet && _container != null)
+            return;
+
+        if (_container == null)
+            _container = GameObject.Find("GameDialog").transform;
+        ContainerSet = true;
+        pendingDialogs.Clear();
         isActive = false;
 
         _container.gameObject.SetActive(isActive);
@@ -147,10 +204,21 @@ public class DialogSystem : MonoBehaviour
         characterAvatar = _container.Find("DialogAvatar").GetComponent<Image>();
 
         buttonYes = yesButton.GetComponent<Button>();
-        buttonYes.onClick.AddListener(() => { OnQuestionAnswered(true); });
+        buttonYes.onClick.RemoveListener(answerYes);
+        buttonYes.onClick.AddListener(answerYes);
 
         buttonNo = noButton.GetComponent<Button>();
-        buttonNo.onClick.AddListener(() => { OnQuestionAnswered(false); });
+        buttonNo.onClick.RemoveListener(answerNo);
+        buttonNo.onClick.AddListener(answerNo);
+
+        Transform skip = _container.Find("skipButton");
+        skipButton = skip ? skip.gameObject : null;
+        if (skipButton)
+        {
+            skip.GetComponent<Button>().onClick.RemoveListener(skipDialogs);
+            skip.GetComponent<Button>().onClick.AddListener(skipDialogs);
+            skipButton.SetActive(false);
+        }
 
         yesButtonImg = yesButton.GetComponent<Image>();
         noButtonImg = noButton.GetComponent<Image>();
@@ -196,7 +264,8 @@ public class DialogSystem : MonoBehaviour
 
     void Update()
     {
-        if (!isActive)
+        // Taps count once the text is fully written.
+        if (!isActive || !dialogIsOver)
             return;
 
         if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
@@ -207,9 +276,9 @@ public class DialogSystem : MonoBehaviour
             }
             else
             {
-                // Close the individual dialog if is not a question
+                // Show the next part of the individual dialog, or close it, if is not a question
                 if (currAltDialog != null && !currAltDialog.question)
-                    CloseDialog();
+                    ShowNextPart();
             }
         }
     }
@@ -261,6 +330,8 @@ public class DialogSystem : MonoBehaviour
             isIndividual = true;
             isActive = true;
             _container.gameObject.SetActive(true);
+            if (skipButton)
+                skipButton.SetActive(skipOption);
             currAltDialog = dialog;
 
             string actorName = string.Empty;
@@ -320,22 +391,33 @@ public class DialogSystem : MonoBehaviour
     {
         CloseDialog();
 
-        if (callbackFunc != null)
+        DialogSystemEvent answered = callbackFunc;
+        callbackFunc = null;
+        if (answered != null)
         {
-            callbackFunc(yesno);
+            answered(yesno);
         }
     }
 
     public void CloseDialog()
     {
+        bool wasActive = isActive;
         yesButtonImg.enabled = false;
         noButtonImg.enabled = false;
         ResetDialogs();
         Hide();
 
-        if (callbackFunc != null)
+        if (wasActive && pendingDialogs.Count > 0)
         {
-            callbackFunc(false);
+            ShowDialog(pendingDialogs.Dequeue(), true);
+            return;
+        }
+
+        if (wasActive && OnDialogOver != null)
+        {
+            DialogOverEvent over = OnDialogOver;
+            OnDialogOver = null;
+            over();
         }
     }
 
@@ -347,6 +429,8 @@ public class DialogSystem : MonoBehaviour
 
     void WriteText(string currText)
     {
+        StopAllCoroutines();
+        dialogIsOver = false;
         avatarDialog.text = string.Empty;
         currentPosition = 0;
         currentText = currText;
@@ -371,6 +455,7 @@ public class DialogSystem : MonoBehaviour
 
     private void ProccessAfterDialog()
     {
+        dialogIsOver = true;
         if (isIndividual && currAltDialog.question)
         {
             yesButtonImg.enabled = true;
@@ -415,6 +500,86 @@ public class DialogSystem : MonoBehaviour
     public void OnDialogComplete(DialogSystemEvent myCallback)
     {
         callbackFunc = myCallback;
+    }
+
+    public DialogSystemEvent OnQuestionOver
+    {
+        get { return callbackFunc; }
+        set { callbackFunc = value; }
+    }
+
+    public Transform dialogContainer
+    {
+        get { return _container; }
+        set
+        {
+            if (_container != value)
+                ContainerSet = false;
+            _container = value;
+        }
+    }
+
+    /// <summary>
+    /// Shows the dialog of that key. While another dialog shows, it waits its turn, or with
+    /// waitTurn false takes its place.
+    /// </summary>
+    public void ShowDialog(string key, bool waitTurn)
+    {
+        if (!ContainerSet || _container == null)
+            Initialize();
+
+        if (isActive && waitTurn)
+        {
+            pendingDialogs.Enqueue(key);
+            return;
+        }
+
+        ShowByKey(key);
+    }
+
+    // ProgressManager broadcasts each action twice; a talk shows its dialog once.
+    void OnActionSent(GameAction action)
+    {
+        if (action.actionType == "talk" && action != lastTalk)
+        {
+            lastTalk = action;
+            ShowDialog(action.description, true);
+        }
+    }
+
+    // "str_mu_intro_1" goes on with "str_mu_intro_2", if the scene has it.
+    void ShowNextPart()
+    {
+        string key = currAltDialog.key;
+        int cut = key.LastIndexOf('_');
+        int part;
+        CharacterDialog next = null;
+        if (cut >= 0 && int.TryParse(key.Substring(cut + 1), out part))
+            next = GetDialogByKey(key.Substring(0, cut + 1) + (part + 1));
+
+        if (next != null)
+            ShowById(next.id);
+        else
+            CloseDialog();
+    }
+
+    public void DeactivateContent()
+    {
+        Hide();
+    }
+
+    public void ShowSkipOption()
+    {
+        skipOption = true;
+        if (skipButton)
+            skipButton.SetActive(isActive);
+    }
+
+    public void HideSkipOption()
+    {
+        skipOption = false;
+        if (skipButton)
+            skipButton.SetActive(false);
     }
 
     public static string LoadResourceTextfile(string path)

@@ -48,7 +48,7 @@ public class BotPlayerControl : PlayerControl
         thePlayer.BotTouched += OnPlayerTouchedBot;
         SetAvatarSelected();
         active = true;
-        SetState(States.Idle);
+        SetState(IDLE);
     }
 
     // Update is called once per frame
@@ -62,14 +62,14 @@ public class BotPlayerControl : PlayerControl
             // frame.
             if (agent.remainingDistance < agent.stoppingDistance)
             {
-                if (currentState != States.Idle)
+                if (currentState != IDLE)
                 {
-                    SetState(States.Idle);
+                    SetState(IDLE);
                 }
             }
-            else if (currentState != States.Run)
+            else if (currentState != WALKING)
             {
-                SetState(States.Run);
+                SetState(WALKING);
             }
         }
     }
@@ -80,9 +80,9 @@ public class BotPlayerControl : PlayerControl
 
         // A running bot with no point, for example after a collision cleared it, drops back to
         // Idle and forgets its coroutine.
-        if (pointSelected == Vector3.zero && CurrentState == States.Run)
+        if (pointSelected == Vector3.zero && CurrentState == WALKING)
         {
-            SetState(States.Idle);
+            SetState(IDLE);
             moveRoutine = null;
         }
     }
@@ -158,7 +158,7 @@ public class BotPlayerControl : PlayerControl
             // carry correctTag.
             if (Physics.Raycast(ray, out hit, 100f, layerMask2) && hit.transform.tag == correctTag)
             {
-                SetState(States.Run);
+                SetState(WALKING);
                 pointSelected = hit.point;
                 break;
             }

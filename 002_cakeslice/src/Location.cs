@@ -16,6 +16,11 @@ public class Location : MonoBehaviour
 	#endregion
 
 	#region enum
+	// Index order of the saved unlocked-locations array.
+	public enum LocationPoints { Colonia, Guichon, ValleEden, SanGregorio, Mangrullo, Cordobes, Raigon, Sauce, Montevideo }
+	#endregion
+
+	#region enum
 	public enum Formations
 	{
 		Colonia = 1,

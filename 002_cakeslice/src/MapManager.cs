@@ -222,7 +222,7 @@ public class MapManager : MonoBehaviour
         SaveProgress.SaveCurrentLocation((int)currentLocation.currentFormation);
         _camManager.ResetTarget();
         HideLocationStatus();
-        _camManager.SetState(CameraManager.CameraStates.INTRO_TO_MAP);
+        _camManager.SetState(CameraManager.CameraStates.FollowingPlayer);
         GoToNavigationPoint();
         FXManager.Instance.Play(FXManager.SFX.CAMION_START, false, 0.5f);
         StartCoroutine(PlayEngineLoop());
@@ -279,7 +279,7 @@ public class MapManager : MonoBehaviour
         _waitingAnswer = true;
         _camManager.ChangeTarget(navigationPoints.GetChild(currentLocation.transform.GetSiblingIndex()));
         ShowLocationStatus();
-        _camManager.SetState(CameraManager.CameraStates.INTRO_TO_MAP);
+        _camManager.SetState(CameraManager.CameraStates.FollowingPlayer);
 
         questProgress.CloseQuestPanel();
     }

@@ -13,8 +13,6 @@ using UnityEngine.SceneManagement;
 
 public class ProgressManager : MonoBehaviour
 {
-    public enum LocationPoint { Colonia, Guichon, ValleEden, SanGregorio, Mangrullo, Cordobes, Raigon, Sauce, Montevideo }
-
     private static ProgressManager instance = null;
     /// <summary>
     /// Loaded quests keyed by Quest.Name; AddQuest skips a name that is already present.
@@ -186,8 +184,8 @@ public class ProgressManager : MonoBehaviour
 
 		locationStrings.Add ((int)Location.LocationPoints.Colonia);
 		locationStrings.Add ((int)Location.LocationPoints.Guichon);
-		locationStrings.Add ((int)Location.LocationPoints.Cordoba);
-		locationStrings.Add ((int)Location.LocationPoints.Cordoba);
+		locationStrings.Add ((int)Location.LocationPoints.Cordobes);
+		locationStrings.Add ((int)Location.LocationPoints.Mangrullo);
 		locationStrings.Add ((int)Location.LocationPoints.ValleEden);
 		locationStrings.Add ((int)Location.LocationPoints.SanGregorio);
 		locationStrings.Add ((int)Location.LocationPoints.Sauce);
@@ -216,7 +214,7 @@ public class ProgressManager : MonoBehaviour
                 locationStrings.Add((int)Location.LocationPoints.Guichon);
                 break;
             case 5:
-                locationStrings.Add((int)Location.LocationPoints.Cordoba);
+                locationStrings.Add((int)Location.LocationPoints.Cordobes);
                 break;
             case 8:
                 locationStrings.Add((int)Location.LocationPoints.ValleEden);

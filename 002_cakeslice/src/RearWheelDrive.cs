@@ -158,7 +158,7 @@ public class RearWheelDrive : MonoBehaviour
     {
 		// Clears the destination and braking so Update stops navigating, then asks the
 		// "ask_fossils_formation" question, whose answer arrives in OnDialogComplete.
-		cam.SetState(CameraManager.CameraStates.MAIN);
+		cam.SetState(CameraManager.CameraStates.Normal);
         targetPosition = Vector3.zero;
         vehicleArrives = true;
         breaking = false;
@@ -207,7 +207,7 @@ public class RearWheelDrive : MonoBehaviour
     public void GoTargetPosition(Vector3 newPosition)
     {
 		// Entering follow mode and clearing vehicleArrives is what lets Update start navigating.
-		cam.SetState(CameraManager.CameraStates.FOLLOW);
+		cam.SetState(CameraManager.CameraStates.FollowingPlayer);
         vehicleArrives = false;
         targetPosition = newPosition;
     }

@@ -30,7 +30,7 @@ public class ToolsParticleManager : MonoBehaviour
 	{
 		Transform transform = GameObject.Find("ParticlesGenerator").transform;
 		Object.Instantiate(hammerParticles, transform.position, transform.localRotation);
-		FXManager.Instance.Play(FXManager.SFX.PALA, oneShot: false, 0.5f);
+		FXManager.Instance.Play(FXManager.SFX.PALA, looped: false, 0.5f);
 	}
 
 	public void AddGroundDirt()
@@ -38,7 +38,7 @@ public class ToolsParticleManager : MonoBehaviour
 		if (OnAddedGroundDirt != null)
 		{
 			OnAddedGroundDirt(this);
-			FXManager.Instance.Play(FXManager.SFX.PALA, oneShot: false, 0.5f);
+			FXManager.Instance.Play(FXManager.SFX.PALA, looped: false, 0.5f);
 		}
 	}
 }

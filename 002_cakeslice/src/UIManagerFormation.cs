@@ -62,7 +62,7 @@ public class UIManagerFormation : MonoBehaviour {
 
     public void Dig()
     {
-        if (player.CurrentState != PlayerControl.State.calculating)
+        if (player.CurrentState != PlayerControl.GO_DIG)
             if (player.HasItem(toolNeededInFormation.text) && player.AllowedToDig)
             {
                 player.Dig();

@@ -19,7 +19,7 @@ public class WalkAnimEvents : MonoBehaviour
 			{
 				volume = 0.13f;
 			}
-			FXManager.Instance.Play(currentWalkSound, oneShot: false, volume);
+			FXManager.Instance.Play(currentWalkSound, looped: false, volume);
 		}
 	}
 }

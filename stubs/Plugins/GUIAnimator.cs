@@ -1,0 +1,89 @@
+// Stands in for the GUI animator plug-in (GAui, GSui, GUIAnimSystem), written from the game's calls. Nothing is
+// drawn, so a move is a state change: a move in activates the object at once and marks it shown; a move out marks it
+// hidden, lets the out-animation run (moveOutTime, scaled seconds), sends the optional move-out callback and then
+// deactivates the object. eGUIMove.Children moves only the GAui elements below the object, SelfAndChildren both.
+// m_AutoAnimation is kept as a switch the game sets; no element moves by itself.
+using System.Collections;
+using UnityEngine;
+
+public class GUIAnimSystem
+{
+    public enum eGUIMove { SelfAlpha, SelfAndChildren, Children }
+
+    static readonly GUIAnimSystem instance = new GUIAnimSystem();
+    public static GUIAnimSystem Instance { get { return instance; } }
+
+    public bool m_AutoAnimation = true;
+
+    public void MoveIn(Transform trans, bool isRecursive)
+    {
+        foreach (GAui element in Elements(trans, isRecursive))
+            element.MoveIn();
+    }
+
+    public void MoveOut(Transform trans, bool isRecursive)
+    {
+        foreach (GAui element in Elements(trans, isRecursive))
+            element.MoveOut();
+    }
+
+    static GAui[] Elements(Transform trans, bool isRecursive)
+    {
+        return isRecursive ? trans.GetComponentsInChildren<GAui>(true) : trans.GetComponents<GAui>();
+    }
+}
+
+public class GSui : MonoBehaviour
+{
+    public bool m_AutoAnimation = true;
+}
+
+public class GAui : MonoBehaviour
+{
+    // Shown since the last move in, hidden since the last move out.
+    public bool isShown;
+    public float moveOutTime = 0.5f;
+    // Sent (with this object's name) when a move out is over, to the target or to this object.
+    public string moveOutCallback;
+    public GameObject moveOutCallbackTarget;
+
+    int moves;
+
+    public void MoveIn(GUIAnimSystem.eGUIMove move = GUIAnimSystem.eGUIMove.SelfAlpha)
+    {
+        moves++;
+        isShown = true;
+        if (move != GUIAnimSystem.eGUIMove.Children)
+            gameObject.SetActive(true);
+        if (move != GUIAnimSystem.eGUIMove.SelfAlpha)
+            foreach (GAui child in Children())
+                child.MoveIn();
+    }
+
+    public void MoveOut(GUIAnimSystem.eGUIMove move = GUIAnimSystem.eGUIMove.SelfAlpha)
+    {
+        moves++;
+        isShown = false;
+        if (move != GUIAnimSystem.eGUIMove.SelfAlpha)
+            foreach (GAui child in Children())
+                child.MoveOut();
+        if (move != GUIAnimSystem.eGUIMove.Children && gameObject.activeInHierarchy)
+            StartCoroutine(Out(moves));
+    }
+
+    IEnumerator Out(int move)
+    {
+        yield return new WaitForSeconds(moveOutTime);
+        if (move != moves)
+            yield break;
+        if (!string.IsNullOrEmpty(moveOutCallback))
+            (moveOutCallbackTarget != null ? moveOutCallbackTarget : gameObject).SendMessage(moveOutCallback, name);
+        if (this != null && move == moves)
+            gameObject.SetActive(false);
+    }
+
+    GAui[] Children()
+    {
+        return System.Array.FindAll(GetComponentsInChildren<GAui>(true), element => element != this);
+    }
+}

@@ -1,0 +1,142 @@
+// Stands in for the engine's Time, Application, Screen and Debug: frame time driven by EngineHost.Step,
+// the version from ProjectSettings/version.txt, a 1920x1080 screen, and a log that also lands in
+// EngineHost.Log.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+        public static int frameCount { get; private set; }
+
+        internal static void ResetTime()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+
+        internal static void Advance(float frame)
+        {
+            frameCount++;
+            unscaledDeltaTime = frame;
+            deltaTime = frame * timeScale;
+            time += deltaTime;
+            unscaledTime += frame;
+            realtimeSinceStartup += frame;
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+    }
+
+    public static class Application
+    {
+        static string versionText;
+
+        public static string version
+        {
+            get
+            {
+                if (versionText == null)
+                {
+                    string path = Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "version.txt");
+                    versionText = File.Exists(path) ? File.ReadAllText(path).Trim() : "1.0";
+                }
+                return versionText;
+            }
+        }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static int targetFrameRate = -1;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Path.Combine(Path.GetTempPath(), "engine-standin-data");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+
+        public static void Quit() { EngineHost.QuitRequested = true; }
+
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+    }
+
+    public struct Resolution
+    {
+        public int width, height, refreshRate;
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 1920; } }
+        public static int height { get { return 1080; } }
+        public static float dpi { get { return 96f; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+    }
+
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+    }
+
+    sealed class StandInLogger : ILogger
+    {
+        public bool logEnabled { get; set; } = true;
+    }
+
+    public static class Debug
+    {
+        public static ILogger unityLogger { get; } = new StandInLogger();
+        public static bool isDebugBuild { get { return true; } }
+
+        static void Write(string prefix, object message)
+        {
+            if (!unityLogger.logEnabled) return;
+            string text = prefix + (message == null ? "Null" : message.ToString());
+            Console.WriteLine(text);
+            EngineHost.Log.Add(text);
+        }
+
+        public static void Log(object message) { Write("", message); }
+        public static void Log(object message, Object context) { Write("", message); }
+        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogError(object message, Object context) { Write("Error: ", message); }
+        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
+
+        // Exceptions of game scripts are always recorded, so a test can see them.
+        public static void LogException(Exception exception)
+        {
+            string text = "Exception: " + exception;
+            Console.Error.WriteLine(text);
+            EngineHost.Log.Add(text);
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+    }
+}

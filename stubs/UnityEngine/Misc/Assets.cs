@@ -1,0 +1,98 @@
+// Stand-in for the engine's art and sound assets: Texture, Texture2D, Sprite, Material, AudioClip and
+// AnimationClip. Nothing is decoded or drawn; placeholders are blank, 16x16 textures, clips last 1 second
+// unless their length is set.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 16;
+        public virtual int height { get; set; } = 16;
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+
+        public Texture2D() { }
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+
+        // Blank (clear) unless SetPixels filled the texture.
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            Color[] block = new Color[Math.Max(0, blockWidth * blockHeight)];
+            if (pixels != null)
+                for (int j = 0; j < blockHeight; j++)
+                    for (int i = 0; i < blockWidth; i++)
+                        if (x + i < width && y + j < height)
+                            block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
+            return block;
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != width * height)
+                throw new ArgumentException("Array size must be at least width*height");
+            pixels = (Color[])colors.Clone();
+        }
+
+        // The screen is not drawn here, so reading it gives nothing.
+        public void ReadPixels(Rect source, int destX, int destY) { }
+
+        public void Apply() { }
+
+        // A PNG signature only: there is no image to encode.
+        public byte[] EncodeToPNG() { return new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }; }
+    }
+
+    public class Sprite : Object
+    {
+        Texture2D tex;
+
+        public Texture2D texture
+        {
+            get
+            {
+                if (tex == null)
+                    tex = new Texture2D { name = name };
+                return tex;
+            }
+        }
+
+        public Rect rect { get { return new Rect(0f, 0f, texture.width, texture.height); } }
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+
+        public void SetTexture(string propertyName, Texture texture)
+        {
+            if (propertyName == "_MainTex")
+                mainTexture = texture;
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        // The engine's length is read-only; here the host may set it.
+        public float length { get; set; } = 1f;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public WrapMode wrapMode = WrapMode.Default;
+    }
+}
