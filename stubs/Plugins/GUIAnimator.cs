@@ -1,7 +1,8 @@
 // Stands in for the GUI animator plug-in (GAui, GSui, GUIAnimSystem), written from the game's calls. Nothing is
 // drawn, so a move is a state change: a move in activates the object at once and marks it shown; a move out marks it
 // hidden, lets the out-animation run (moveOutTime, scaled seconds), sends the optional move-out callback and then
-// deactivates the object. eGUIMove.Children moves only the GAui elements below the object, SelfAndChildren both.
+// deactivates the object. eGUIMove.Children moves only the GAui elements below the object (the object itself stays
+// active), SelfAndChildren both; a move in cancels a pending move out.
 // m_AutoAnimation is kept as a switch the game sets; no element moves by itself.
 using System.Collections;
 using UnityEngine;
@@ -67,18 +68,18 @@ public class GAui : MonoBehaviour
         if (move != GUIAnimSystem.eGUIMove.SelfAlpha)
             foreach (GAui child in Children())
                 child.MoveOut();
-        if (move != GUIAnimSystem.eGUIMove.Children && gameObject.activeInHierarchy)
-            StartCoroutine(Out(moves));
+        if (gameObject.activeInHierarchy)
+            StartCoroutine(Out(moves, move != GUIAnimSystem.eGUIMove.Children));
     }
 
-    IEnumerator Out(int move)
+    IEnumerator Out(int move, bool self)
     {
         yield return new WaitForSeconds(moveOutTime);
         if (move != moves)
             yield break;
         if (!string.IsNullOrEmpty(moveOutCallback))
             (moveOutCallbackTarget != null ? moveOutCallbackTarget : gameObject).SendMessage(moveOutCallback, name);
-        if (this != null && move == moves)
+        if (self && this != null && move == moves)
             gameObject.SetActive(false);
     }
 
