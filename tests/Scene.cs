@@ -22,10 +22,19 @@ public static class Scene
         EngineHost.Reset();
         ResetGameStatics();
         roots.Clear();
-        EngineHost.PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs.json");
+        EngineHost.PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
         PlayerPrefs.DeleteAll();
         RegisterManagerPrefabs();
         EngineHost.SceneBuilder = sceneBuilder;
+    }
+
+    /// <summary>The game process ends and starts again: a fresh engine and statics, the saved prefs file kept.</summary>
+    public static void Restart(Action<string> sceneBuilder = null)
+    {
+        string saved = System.IO.File.ReadAllText(EngineHost.PrefsPath);
+        Fresh(sceneBuilder);
+        System.IO.File.WriteAllText(EngineHost.PrefsPath, saved);
+        EngineHost.ReloadPrefs();
     }
 
     static Dictionary<FieldInfo, object> launchStatics;
@@ -112,12 +121,14 @@ public static class Scene
         roots.Clear();
     }
 
-    /// <summary>The objects every scene holds: the main camera, the scene loader and the dialog box.</summary>
-    public static void Basics()
+    /// <summary>The objects every scene holds: the main camera, the scene loader and the dialog box; returns the canvas.</summary>
+    public static Transform Basics()
     {
         Obj("Main Camera", null, "MainCamera").With<Camera>();
         Obj("SceneLoader").With<SceneLoader>();
-        DialogBox(Ui("Canvas", null, "Canvas").transform);
+        Transform canvas = Ui("Canvas", null, "Canvas").transform;
+        DialogBox(canvas);
+        return canvas;
     }
 
     /// <summary>The scene's "GameDialog" box, laid out as the dialog manager looks for it.</summary>

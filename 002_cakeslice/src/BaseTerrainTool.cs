@@ -260,6 +260,7 @@ public class BaseTerrainTool : MonoBehaviour
 
     private void RemoveHalfDirt()
     {
+        GetDirt();
         _dirtObjectsCount = _dirtObjects.Count;
         int howMuchToRemove = _dirtObjectsCount / 2;
         ApplyDirtRemoval(howMuchToRemove);

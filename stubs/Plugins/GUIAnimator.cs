@@ -1,8 +1,9 @@
 // Stands in for the GUI animator plug-in (GAui, GSui, GUIAnimSystem), written from the game's calls. Nothing is
 // drawn, so a move is a state change: a move in activates the object at once and marks it shown; a move out marks it
 // hidden, lets the out-animation run (moveOutTime, scaled seconds), sends the optional move-out callback and then
-// deactivates the object. eGUIMove.Children moves only the GAui elements below the object (the object itself stays
-// active), SelfAndChildren both; a move in cancels a pending move out.
+// deactivates the object; a move in sends the optional move-in callback at once. eGUIMove.Children moves only the
+// GAui elements below the object (the object itself stays active), SelfAndChildren both; a move in cancels a pending
+// move out.
 // m_AutoAnimation is kept as a switch the game sets; no element moves by itself.
 using System.Collections;
 using UnityEngine;
@@ -47,6 +48,9 @@ public class GAui : MonoBehaviour
     // Sent (with this object's name) when a move out is over, to the target or to this object.
     public string moveOutCallback;
     public GameObject moveOutCallbackTarget;
+    // Sent (with this object's name) when a move in is over, to the target or to this object.
+    public string moveInCallback;
+    public GameObject moveInCallbackTarget;
 
     int moves;
 
@@ -59,6 +63,8 @@ public class GAui : MonoBehaviour
         if (move != GUIAnimSystem.eGUIMove.SelfAlpha)
             foreach (GAui child in Children())
                 child.MoveIn();
+        if (!string.IsNullOrEmpty(moveInCallback))
+            (moveInCallbackTarget != null ? moveInCallbackTarget : gameObject).SendMessage(moveInCallback, name);
     }
 
     public void MoveOut(GUIAnimSystem.eGUIMove move = GUIAnimSystem.eGUIMove.SelfAlpha)

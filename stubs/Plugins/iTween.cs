@@ -1,8 +1,9 @@
 // Stands in for the iTween tweening plug-in, written from the game's calls: MoveTo, MoveBy, RotateBy, Stop, Hash
 // and LoopType, with the hashtable keys the game passes ("position", "x"/"y"/"z", "time", "speed", "delay",
 // "easetype", "looptype", "islocal", "oncomplete", "oncompletetarget"; keys in any case). A tween is a component
-// on the moved object that steps each frame by the scaled Time.deltaTime; every ease is linear. A new tween replaces
-// the object's running tween of the same kind (move or rotate). RotateBy amounts are whole turns.
+// on the moved object that begins (at its start) on its first frame, then steps each frame by the scaled
+// Time.deltaTime; every ease is linear. A new tween replaces the object's running tween of the same kind (move
+// or rotate). RotateBy amounts are whole turns.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -122,6 +123,7 @@ public class iTween : MonoBehaviour
                 to = new Vector3(axes.x > 0f ? amount.x : from.x, axes.y > 0f ? amount.y : from.y, axes.z > 0f ? amount.z : from.z);
             if (speed > 0f)
                 time = Vector3.Distance(from, to) / speed;
+            return;
         }
 
         elapsed += Time.deltaTime;

@@ -2,9 +2,9 @@
 // program) drives frames, scenes, taps and keys through this class, as /work/notes/host-api.md describes.
 //
 // One frame (Step):
-//   time advances -> the input queued by Tap/Drag/Press/Release becomes this frame's input ->
-//   Start of every enabled script not started yet -> FixedUpdate (when timeScale > 0) and
-//   WaitForFixedUpdate coroutines -> Update (and the engine components' EngineUpdate) -> the Button at or
+//   time advances -> the input queued by Tap/Drag/Press/Release becomes this frame's input -> objects whose
+//   Destroy(obj, t) time has come go -> Start of every enabled script not started yet -> FixedUpdate (when
+//   timeScale > 0) and WaitForFixedUpdate coroutines -> Update (and the engine components' EngineUpdate) -> the Button at or
 //   above the tapped object is clicked -> coroutines (null, WaitForSeconds, nested, Coroutine,
 //   AsyncOperation) and Invokes -> LateUpdate -> WaitForEndOfFrame coroutines -> Destroy()ed objects go -> queued scene loads happen ->
 //   the frame's input is cleared.
@@ -61,6 +61,7 @@ namespace UnityEngine
             Resources.ClearCache();
             Time.ResetTime();
             Input.current = new Input.FrameInput();
+            Screen.SetResolution(1920, 1080, true);
             Input.mousePositionValue = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             pending = new Input.FrameInput();
             tapTarget = null;
@@ -116,6 +117,7 @@ namespace UnityEngine
             tapPoint = Input.current.tapPoint;
             Input.BeginFrame();
 
+            DestroyDue();
             StartPending();
             if (Time.timeScale > 0f)
             {
@@ -140,11 +142,16 @@ namespace UnityEngine
             RunInvokes();
             foreach (MonoBehaviour mb in LiveScripts()) if (mb.started && Runs(mb)) Call(mb, "LateUpdate");
             Resume(c => c.waitKind == Coroutine.EndOfFrame);
-            foreach (var d in destroyQueue.ToArray())
-                if (d.Value <= Time.time + 1e-4f) { destroyQueue.Remove(d); DestroyNow(d.Key, true); }
+            DestroyDue();
             SceneManager.ProcessQueue();
             Input.current = new Input.FrameInput();
             tapTarget = null;
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in destroyQueue.ToArray())
+                if (d.Value <= Time.time + 1e-4f) { destroyQueue.Remove(d); DestroyNow(d.Key, true); }
         }
 
         static bool Runs(Behaviour b) { return b.isActiveAndEnabled; }

@@ -83,12 +83,15 @@ namespace UnityEngine
         public int width, height, refreshRate;
     }
 
+    // The device's screen: 1920x1080 unless SetResolution (the host standing in for another device) changes it.
     public static class Screen
     {
-        public static int width { get { return 1920; } }
-        public static int height { get { return 1080; } }
+        static int w = 1920, h = 1080;
+        public static int width { get { return w; } }
+        public static int height { get { return h; } }
         public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+        public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
     }
 
     public interface ILogger

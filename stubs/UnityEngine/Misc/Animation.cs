@@ -1,7 +1,8 @@
 // Stand-in for the engine's legacy Animation component (with AnimationState and WrapMode). Nothing is
 // animated: a state plays for its clip's length (1 second unless the clip says otherwise) divided by its
 // speed, so isPlaying ends; looping states play until stopped. States come from AddClip (the host adds
-// those its objects have); as in the engine, a name without a state reads as null and does not play.
+// those its objects have); as in the engine, a name without a state reads as null and does not play. A clip's
+// events (AnimationClip.AddEvent) send their message to this object as a playing state passes their time.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -98,8 +99,17 @@ namespace UnityEngine
             {
                 if (!s.playing)
                     continue;
+                float from = s.time;
                 s.time += Time.deltaTime * s.speed;
                 WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+                bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
+                foreach (AnimationEvent e in s.clip.events.ToArray())
+                {
+                    // the first pass of the event's time at or after from (later loops only when the state loops)
+                    float loop = Mathf.Max(0f, (float)System.Math.Ceiling((from - e.time) / s.length));
+                    if ((loops || loop == 0f) && e.time + loop * s.length < s.time)
+                        gameObject.SendMessage(e.functionName);
+                }
                 if (mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever && s.time >= s.length)
                     Stop(s);
             }

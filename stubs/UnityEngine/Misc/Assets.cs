@@ -94,5 +94,15 @@ namespace UnityEngine
     {
         public float length { get; set; } = 1f;
         public WrapMode wrapMode = WrapMode.Default;
+        internal readonly System.Collections.Generic.List<AnimationEvent> events = new System.Collections.Generic.List<AnimationEvent>();
+
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    // A clip's event: when a playing state passes its time, the animated object gets the message functionName.
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
     }
 }
