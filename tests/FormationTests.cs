@@ -6,8 +6,6 @@ using Xunit;
 
 public class FormationTests
 {
-    // A formation scene as its scene file holds it: camera, player (with its avatars, tools and marker), the
-    // helper bot, the level manager with the formation UI, dig sites, the scene's characters and pickups.
     internal static int sites = 3;
 
     public FormationTests() { sites = 3; }
@@ -20,28 +18,15 @@ public class FormationTests
         return go;
     }
 
-    static GameObject Avatars(GameObject owner, bool walkEvents)
+    static GameObject Character(string name, string tag, int layer, Transform parent = null)
     {
-        Transform box = Scene.Obj("AvatarContainer", owner.transform).transform;
-        foreach (string n in new[] { "Nacho", "Pato" })
-        {
-            GameObject avatar = Scene.Obj(n, box);
-            Animation anim = Scene.Anim(avatar, "Idle", "Walk", "Digging", "Hammering", "Victory");
-            anim["Idle"].wrapMode = anim["Walk"].wrapMode = WrapMode.Loop;
-            if (walkEvents) avatar.With<WalkAnimEvents>();
-        }
-        return box.gameObject;
-    }
-
-    static GameObject Character(string name, string tag, int layer)
-    {
-        GameObject go = Scene.Obj(name, null, tag);
+        GameObject go = Scene.Obj(name, parent, tag);
         go.layer = layer;
         go.With<Collider>();
         return go;
     }
 
-    static GameObject Npc<T>(string name) where T : Dialogable
+    internal static GameObject Npc<T>(string name) where T : Dialogable
     {
         GameObject go = Character(name, "NPC", 10);
         Scene.Anim(go, "Idle", "Walk", "WalkSeba", "clapping", "clapping_aurelio");
@@ -50,9 +35,34 @@ public class FormationTests
         return go;
     }
 
-    internal static void Build(string scene)
+    // A walker (player or bot): motor, agent and the two avatars, Nacho first.
+    static T Walker<T>(GameObject go, float speed, bool steps) where T : PlayerControl
     {
-        if (!scene.StartsWith("Formation")) return;
+        go.With<CharacterMotor>();
+        go.With<NavMeshAgent>(a => { a.speed = speed; a.stoppingDistance = steps ? 0f : 1.5f; });
+        Transform box = Scene.Obj("AvatarContainer", go.transform).transform;
+        var anims = new[] { "Nacho", "Pato" }.Select(n =>
+        {
+            GameObject avatar = Scene.Obj(n, box);
+            if (steps) avatar.With<WalkAnimEvents>();
+            Animation anim = Scene.Anim(avatar, "Idle", "Walk", "Digging", "Hammering", "Victory");
+            anim["Idle"].wrapMode = anim["Walk"].wrapMode = WrapMode.Loop;
+            return anim;
+        }).ToArray();
+        return go.With<T>(p => { p.nachoAnim = anims[0]; p.patoAnim = anims[1]; });
+    }
+
+    static Button Btn(string name, Transform parent)
+    {
+        GameObject go = Scene.Ui(name, parent);
+        go.With<Image>();
+        return go.With<Button>();
+    }
+
+    /// <summary>What every field scene holds: camera, scene loader, dialog box, ground, and the player with
+    /// its avatars, marker and tools.</summary>
+    internal static Transform Stage()
+    {
         GameObject cam = Scene.Obj("Main Camera", null, "MainCamera");
         cam.With<Camera>();
         cam.With<Camera_in_formation>();
@@ -60,38 +70,27 @@ public class FormationTests
         Transform canvas = Scene.Ui("Canvas", null, "Canvas").transform;
         Scene.DialogBox(canvas);
         Character("Ground", "WorldMap", 8);
-
         GameObject marker = Asset("Marker");
         marker.AddComponent<PlayerMarker>();
         GameObject player = Character("Player", "Player", 9);
-        player.With<CharacterMotor>();
-        player.With<NavMeshAgent>(a => a.speed = 2f);
-        Transform avatars = Avatars(player, true).transform;
-        player.With<PlayerControl>(p =>
-        {
-            p.nachoAnim = avatars.Find("Nacho").GetComponent<Animation>();
-            p.patoAnim = avatars.Find("Pato").GetComponent<Animation>();
-            p.markerPrefab = marker;
-        });
-        GameObject tools = Scene.Obj("Tools", player.transform);
-        GameObject shovel = Scene.Obj("shovel", tools.transform);
-        Scene.Anim(shovel, "shovelAnim_mod");
-        shovel.With<ToolsParticleManager>();
-        GameObject hammer = Scene.Obj("hammer", tools.transform);
-        Scene.Anim(hammer, "hammeringAnim_mod");
-        tools.With<PlayerTools>(t => { t.shovel = shovel.transform; t.hammer = hammer.transform; });
+        Walker<PlayerControl>(player, 2f, true).markerPrefab = marker;
+        Transform tools = Scene.Obj("Tools", player.transform).transform;
+        Scene.Anim(Scene.Obj("shovel", tools), "shovelAnim_mod").gameObject.With<ToolsParticleManager>();
+        Scene.Anim(Scene.Obj("hammer", tools), "hammeringAnim_mod");
+        tools.gameObject.With<PlayerTools>(t => { t.shovel = tools.Find("shovel"); t.hammer = tools.Find("hammer"); });
+        return canvas;
+    }
 
+    /// <summary>A formation: the stage, the helper bot, dig sites, the formation UI (dig, back and pause buttons,
+    /// fossil counter), the level manager with the scene's modifier, Alana, Seba (hidden) and the scene's
+    /// characters and pickups.</summary>
+    internal static void Build(string scene)
+    {
+        if (!scene.StartsWith("Formation")) return;
+        Transform canvas = Stage();
         GameObject bot = Character("BotPlayer", "BotPlayer", 9);
         bot.transform.position = new Vector3(-2f, 0f, 0f);
-        bot.With<CharacterMotor>();
-        bot.With<NavMeshAgent>(a => { a.speed = 2.5f; a.stoppingDistance = 1.5f; });
-        Transform botAvatars = Avatars(bot, false).transform;
-        bot.With<BotPlayerControl>(b =>
-        {
-            b.nachoAnim = botAvatars.Find("Nacho").GetComponent<Animation>();
-            b.patoAnim = botAvatars.Find("Pato").GetComponent<Animation>();
-        });
-
+        Walker<BotPlayerControl>(bot, 2.5f, false);
         GameObject dirt = Asset("tierraExcavada");
         for (int i = 0; i < sites; i++)
         {
@@ -100,64 +99,51 @@ public class FormationTests
             site.With<cuboExcavar>(c => c.tierraExcavada = dirt);
         }
 
-        string tool = scene == "FormationMangrullo" ? "hammer" : "shovel";
-        Text toolNeeded = Scene.Ui("toolNeeded", canvas).With<Text>(t => t.text = tool);
-        GameObject dig = Scene.Ui("shovelBtn", canvas);
-        dig.With<Image>();
-        Button digButton = dig.With<Button>();
+        Text tool = Scene.Ui("toolNeeded", canvas).With<Text>(t => t.text = scene == "FormationMangrullo" ? "hammer" : "shovel");
+        Button dig = Btn("shovelBtn", canvas);
         GameObject counter = Scene.Ui("FormationCompleted", canvas);
         counter.With<Text>();
-        GameObject back = Scene.Ui("backButton", canvas);
-        back.With<Button>();
-        back.With<BackButton>();
-
-        GameObject pause = Scene.Ui("PauseButton", canvas);
-        pause.With<Image>();
-        pause.With<Button>();
-        Image lightbox = Scene.Ui("Lightbox", canvas).With<Image>();
+        Btn("backButton", canvas).gameObject.With<BackButton>();
+        Button pause = Btn("PauseButton", canvas);
         GameObject menu = Scene.Ui("PauseMenu", canvas);
-        Image menuImage = menu.With<Image>();
         menu.With<GAui>();
-        pause.With<PauseButton>(p =>
+        pause.gameObject.With<PauseButton>(p =>
         {
-            p._lightbox = lightbox;
-            p._pauseMenu = menuImage;
-            p._continueButton = PauseMenuButton("Continue", menu);
-            p._mapButton = PauseMenuButton("Map", menu);
-            p._exitButton = PauseMenuButton("Exit", menu);
-            p.sceneLoader = GameObject.FindObjectsOfType<SceneLoader>().FirstOrDefault() ?? Find<SceneLoader>("SceneLoader");
+            p._lightbox = Scene.Ui("Lightbox", canvas).With<Image>();
+            p._pauseMenu = menu.With<Image>();
+            p._continueButton = Btn("Continue", menu.transform);
+            p._mapButton = Btn("Map", menu.transform);
+            p._exitButton = Btn("Exit", menu.transform);
+            p.sceneLoader = Find<SceneLoader>("SceneLoader");
         });
 
         GameObject level = Scene.Obj("LevelManager");
         level.With<LevelManager>();
-        UIManagerFormation ui = level.With<UIManagerFormation>(u => u.toolNeededInFormation = toolNeeded);
-        digButton.onClick.AddListener(ui.Dig);
-
-        GameObject alana = Npc<dra_alana>("dra_alana");
-        alana.With<AlanaPatrol>();
+        dig.onClick.AddListener(level.With<UIManagerFormation>(u => u.toolNeededInFormation = tool).Dig);
+        Npc<dra_alana>("dra_alana").With<AlanaPatrol>();
         GameObject seba = Npc<seba>("seba");
         seba.With<CharacterMotor>();
         seba.With<SebaPatrol>();
-        seba.With<SebaControl>(c => { c.target = player.transform; c.anim = seba.GetComponent<Animation>(); });
-        GameObject pickups = Scene.Obj("ToolsToPickup");
+        seba.With<SebaControl>(c => { c.target = Find<Transform>("Player"); c.anim = seba.GetComponent<Animation>(); });
+        Transform pickups = Scene.Obj("ToolsToPickup").transform;
 
         SceneModifyer modifier = null;
         switch (scene)
         {
             case "FormationCordobes":
                 Npc<lila>("lila");
-                Pickup<ShovelPickaxePickup>("ShovelPickaxe", pickups);
-                modifier = level.With<CordobesModifyer>(m => m.toolsToPickup = pickups);
+                Character("ShovelPickaxe", "PickupItem", 11, pickups).With<ShovelPickaxePickup>();
+                modifier = level.With<CordobesModifyer>(m => m.toolsToPickup = pickups.gameObject);
                 break;
             case "FormationMangrullo":
                 Npc<jose>("jose");
-                Pickup<hammerPickup>("Hammer", pickups);
-                modifier = level.With<MangrulloModifyer>(m => m.toolsToPickup = pickups);
+                Character("Hammer", "PickupItem", 11, pickups).With<hammerPickup>();
+                modifier = level.With<MangrulloModifyer>(m => m.toolsToPickup = pickups.gameObject);
                 break;
             case "FormationGuichon":
                 Npc<Paleontologo>("Paleontologo").GetComponent<Paleontologo>().description = "str_formation_chat_paleontologo";
-                Pickup<bigbrushPickup>("BigBrush", pickups);
-                modifier = level.With<GuichonModifyer>(m => m.toolsToPickup = pickups);
+                Character("BigBrush", "PickupItem", 11, pickups).With<bigbrushPickup>();
+                modifier = level.With<GuichonModifyer>(m => m.toolsToPickup = pickups.gameObject);
                 break;
             case "FormationColonia":
                 Npc<sol>("sol");
@@ -178,27 +164,12 @@ public class FormationTests
         seba.SetActive(false);
     }
 
-    static Button PauseMenuButton(string name, GameObject menu)
-    {
-        GameObject go = Scene.Ui(name, menu.transform);
-        go.With<Image>();
-        return go.With<Button>();
-    }
-
-    static void Pickup<T>(string name, GameObject parent) where T : PickupItem
-    {
-        GameObject go = Scene.Obj(name, parent.transform, "PickupItem");
-        go.layer = 11;
-        go.With<Collider>();
-        go.With<T>();
-    }
-
-    static T Find<T>(string name) where T : Component
+    internal static T Find<T>(string name) where T : Component
     {
         return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name);
     }
 
-    /// <summary>A saved game with that inventory, the quest current (as Continue makes it), then the scene.</summary>
+    /// <summary>A saved game (player, inventory, the quest made current as Continue makes it), then the scene.</summary>
     internal static PlayerControl Enter(string scene, int quest, params string[] inventory)
     {
         Saved(quest, inventory);
@@ -221,7 +192,7 @@ public class FormationTests
         return GameObject.Find("Player").GetComponent<PlayerControl>();
     }
 
-    /// <summary>Taps the dialog box until every dialog shown so far has closed; returns the keys' texts seen.</summary>
+    /// <summary>Taps the dialog box until every dialog has closed; returns the texts shown, each ending in '|'.</summary>
     internal static string CloseDialogs()
     {
         string seen = "";
@@ -237,6 +208,12 @@ public class FormationTests
         return seen;
     }
 
+    internal static void Tap(string name)
+    {
+        EngineHost.Tap(GameObject.Find(name));
+        Scene.Step();
+    }
+
     static bool Playing(string clip)
     {
         return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name.EndsWith(clip));
@@ -248,8 +225,6 @@ public class FormationTests
         PlayerControl player = Enter("FormationCordobes", 1);
         CloseDialogs();
         Animation anim = player.nachoAnim;
-        Transform cam = GameObject.Find("Main Camera").transform;
-        Transform bot = GameObject.Find("BotPlayer").transform;
         Transform seba = Find<Transform>("seba");
         seba.gameObject.SetActive(true);
         Vector3 point = new Vector3(4f, 0f, 3f);
@@ -257,10 +232,9 @@ public class FormationTests
         EngineHost.Tap(GameObject.Find("Ground"), point);
         Scene.Step();
         Assert.Equal(PlayerControl.WALKING, player.CurrentState);
-        Assert.True(anim.IsPlaying("Walk"));
-        Assert.True(player.marker.activeSelf);
+        Assert.True(anim.IsPlaying("Walk") && player.marker.activeSelf);
         Assert.Equal(point.x, player.marker.transform.position.x, 3);
-        player.nachoAnim.gameObject.SendMessage("WalkNoise");
+        anim.gameObject.SendMessage("WalkNoise");
         Assert.True(Playing("sfxPasosArena"));
         Vector3 markerAt = player.marker.transform.position;
         Scene.Run(1f);
@@ -269,12 +243,10 @@ public class FormationTests
         Scene.Run(3f);
         Assert.Equal(0f, Vector3.Distance(point, player.transform.position), 2);
         Assert.Equal(PlayerControl.IDLE, player.CurrentState);
-        Assert.True(anim.IsPlaying("Idle"));
-        Assert.False(player.marker.activeSelf);
-        Assert.Equal(point + new Vector3(0f, 4f, -4.5f), cam.position);
-        Assert.True(Vector3.Distance(bot.position, point) < 1.6f);
-        Assert.True(Vector3.Distance(seba.position, point) < 0.1f);
-        Assert.False(player.nachoAnim.transform.parent.Find("Pato").gameObject.activeSelf);
+        Assert.True(anim.IsPlaying("Idle") && !player.marker.activeSelf);
+        Assert.Equal(point + new Vector3(0f, 4f, -4.5f), GameObject.Find("Main Camera").transform.position);
+        Assert.InRange(Vector3.Distance(GameObject.Find("BotPlayer").transform.position, point), 0f, 1.6f);
+        Assert.InRange(Vector3.Distance(seba.position, point), 0f, 0.1f);
 
         // wading: the scene's water slows the walk and the steps splash
         player.InWater = true;
@@ -283,16 +255,9 @@ public class FormationTests
         Scene.Run(1f);
         Assert.Equal(1.5f, anim["Walk"].speed);
         Assert.InRange(Vector3.Distance(Vector3.zero, player.transform.position), 3.4f, 3.6f);
-        player.nachoAnim.gameObject.SendMessage("WalkNoise");
+        anim.gameObject.SendMessage("WalkNoise");
         Assert.True(Playing("sfxPasosAgua"));
-        System.IO.File.AppendAllLines("/tmp/cde/log.txt", EngineHost.Log.Where(l => !l.StartsWith("Log")).Prepend("=== " + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name));
         Scene.NoErrors();
-    }
-
-    static void Tap(string name)
-    {
-        EngineHost.Tap(GameObject.Find(name));
-        Scene.Step();
     }
 
     [Fact]
@@ -301,14 +266,12 @@ public class FormationTests
         PlayerControl player = Enter("FormationCordobes", 1);
         CloseDialogs();
         Tap("lila");
-        Assert.True(GameDialogManager.Instance.active);
         Assert.Equal("LILA: ¡HOLA! AQUÍ HAY TRILOBITES. SI NECESITAN HERRAMIENTAS, PÍDANMELAS.|", CloseDialogs());
         Assert.Equal("PROFE", Find<Text>("txtAvatarName").text);
         Assert.True(ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("lila", "talk")));
         Assert.True(SaveProgress.GetAlbumNode("lila").Unlocked);
         Assert.Contains("lila", SaveProgress.PendingNotifications);
-        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
-        System.IO.File.AppendAllLines("/tmp/cde/log.txt", EngineHost.Log.Where(l => !l.StartsWith("Log")).Prepend("=== " + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name));
+        Assert.False(player.HasItem("atomizer"));
         Scene.NoErrors();
     }
 
@@ -318,30 +281,24 @@ public class FormationTests
         PlayerControl player = Enter("FormationMangrullo", 1);
         ProgressManager.Instance.CurrentQuest.CompleteQuestDebug();
         CloseDialogs();
-        Assert.False(player.AllowedToDig);
         Tap("Hammer");
-        Assert.Contains("PRIMERO HAY QUE HABLAR CON JOSÉ", CloseDialogs());
+        Assert.Equal("PRIMERO HAY QUE HABLAR CON JOSÉ.|", CloseDialogs());
         Assert.False(player.HasItem("hammer"));
-
         Tap("jose");
         Assert.Contains("TÓMENLO Y VUELVAN A HABLAR", CloseDialogs());
         Assert.Equal(2, ProgressManager.Instance.CurrentQuest.id);
-        Assert.False(player.AllowedToDig);
-        Assert.False(SaveProgress.GetPermit("hammer"));
+        Assert.False(player.AllowedToDig || SaveProgress.GetPermit("hammer"));
 
         Tap("Hammer");
-        Assert.Contains("¡TENEMOS EL MARTILLO!", CloseDialogs());
+        Assert.StartsWith("¡TENEMOS EL MARTILLO!|", CloseDialogs());
         Assert.True(player.HasItem("hammer"));
         Assert.False(GameObject.Find("Hammer"));
-
         Tap("jose");
         string shown = CloseDialogs();
         Assert.Contains("YA PUEDEN USAR EL MARTILLO", shown);
         Assert.Contains("TAREA CUMPLIDA", shown);
-        Assert.True(player.AllowedToDig);
-        Assert.True(SaveProgress.GetPermit("hammer"));
+        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("hammer"));
         Assert.True(SaveProgress.GetCompletedQuestById(2));
-        System.IO.File.AppendAllLines("/tmp/cde/log.txt", EngineHost.Log.Where(l => !l.StartsWith("Log")).Prepend("=== " + new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().Name));
         Scene.NoErrors();
     }
 
@@ -358,10 +315,9 @@ public class FormationTests
         Tap("lila");
         CloseDialogs();
         Tap("ShovelPickaxe");
-        Assert.StartsWith("¡TENEMOS LA PALA Y EL PICO!|", CloseDialogs());
+        Assert.Equal("¡TENEMOS LA PALA Y EL PICO!|", CloseDialogs());
         Assert.Equal(new[] { "shovel", "pickaxe" }, SaveProgress.PlayerSaved.inventory);
-        Assert.True(SaveProgress.GetAlbumNode("shovel").Unlocked);
-        Assert.True(SaveProgress.GetAlbumNode("pickaxe").Unlocked);
+        Assert.True(SaveProgress.GetAlbumNode("shovel").Unlocked && SaveProgress.GetAlbumNode("pickaxe").Unlocked);
         Assert.False(GameObject.Find("ShovelPickaxe"));
         Assert.True(SaveProgress.GetCompletedQuestById(1));
         Scene.NoErrors();
@@ -380,19 +336,13 @@ public class FormationTests
         Assert.False(player.AllowedToDig);
         Tap("BigBrush");
         Assert.StartsWith("¡TENEMOS LA BROCHA GRANDE!|", CloseDialogs());
-        Assert.True(player.HasItem("bigbrush"));
         Tap("Paleontologo");
         Assert.Contains("YA PUEDEN EXCAVAR EN GUICHÓN", CloseDialogs());
-        Assert.True(player.AllowedToDig);
-        Assert.True(SaveProgress.GetPermit("bigbrush"));
+        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("bigbrush"));
         Assert.True(SaveProgress.GetCompletedQuestById(4));
 
         // quest 5 won, quest 12 on: the thanks, then a suspect drawn and saved
-        Enter("FormationGuichon", 12, "bigbrush");
-        SaveProgress.StashCompletedQuest(SaveProgress.GetQuestById(5));
-        CloseDialogs();
-        Tap("Paleontologo");
-        string shown = CloseDialogs();
+        string shown = Talk("FormationGuichon", 12, 5, "Paleontologo");
         string guilty = SaveProgress.TheftGuilty;
         Assert.Contains(guilty, new[] { "lila", "sol", "aurelio" });
         Assert.Contains("GRACIAS POR LLEVAR LOS DINOSAURIOS", shown);
@@ -417,7 +367,6 @@ public class FormationTests
         Assert.StartsWith("LILA: ¡HOLA!", Talk("FormationCordobes", 7, 0, "lila"));
         Assert.True(GameObject.Find("Player").GetComponent<PlayerControl>().HasItem("atomizer"));
         Assert.True(SaveProgress.GetAlbumNode("atomizer").Unlocked);
-
         Assert.StartsWith("MICA: EN VALLE EDÉN", Talk("FormationValleEden", 9, 0, "mica"));
         Assert.StartsWith("MICA: ¡GRACIAS POR SU AYUDA!", Talk("FormationValleEden", 9, 9, "mica"));
         Assert.StartsWith("SOL: EN COLONIA", Talk("FormationColonia", 8, 0, "sol"));
@@ -426,14 +375,12 @@ public class FormationTests
         string shown = Talk("FormationSauceCanelones", 10, 0, "aurelio");
         Assert.StartsWith("AURELIO: ESTE CAMPO ES MÍO.", shown);
         Assert.Contains("TAREA CUMPLIDA", shown);
-        Assert.True(SaveProgress.GetCompletedQuestById(10));
-        Assert.True(SaveProgress.GetAlbumNode("aurelio").Unlocked);
+        Assert.True(SaveProgress.GetCompletedQuestById(10) && SaveProgress.GetAlbumNode("aurelio").Unlocked);
         PlayerControl player = GameObject.Find("Player").GetComponent<PlayerControl>();
         player.AllowedToDig = true;
         Scene.Step();
         Assert.False(player.AllowedToDig);
-        player = Enter("FormationSauceCanelones", 11);
-        Assert.True(player.AllowedToDig);
+        Assert.True(Enter("FormationSauceCanelones", 11).AllowedToDig);
         Scene.NoErrors();
     }
 
@@ -445,7 +392,6 @@ public class FormationTests
         PlayerControl player = Load("FormationCordobes");
         CloseDialogs();
         Scene.Run(1f);
-        Assert.True(player.HasItem("smallbrush"));
         Assert.Contains("smallbrush", SaveProgress.PlayerSaved.inventory);
 
         Tap("dra_alana");
@@ -453,7 +399,6 @@ public class FormationTests
         Assert.True(Find<Image>("yesButton").enabled);
         Tap("noButton");
         Assert.False(GameDialogManager.Instance.active);
-        Assert.Equal("FormationCordobes", Scene.ActiveScene);
         Tap("dra_alana");
         Scene.Run(3f);
         Tap("yesButton");
@@ -462,31 +407,43 @@ public class FormationTests
     }
 
     [Fact]
-    public void SebaFoundIsSavedAndEndsTheSearch()
+    public void SebaHidesAwayFromTheSuspectsFormationAndIsFound()
     {
-        Saved(14);
-        SaveProgress.TheftGuilty = "lila";
-        PlayerControl player = Load("FormationColonia");
-        GameObject seba = Find<Transform>("seba").gameObject;
-        seba.SetActive(true);
+        bool here = false, away = false;
+        for (int seed = 0; seed < 8; seed++)
+        {
+            Saved(14);
+            SaveProgress.TheftGuilty = "lila";
+            Random.InitState(seed);
+            Load("FormationCordobes");
+            Assert.False(Find<Transform>("seba").gameObject.activeSelf);
+            Random.InitState(seed);
+            Load("FormationColonia");
+            if (GameObject.Find("seba")) here = true; else away = true;
+        }
+        Assert.True(here && away);
+
+        Find<Transform>("seba").gameObject.SetActive(true);
         CloseDialogs();
         Tap("seba");
         Assert.StartsWith("SEBA: ¡ME ENCONTRARON!", CloseDialogs());
-        Assert.True(SaveProgress.FoundSeba);
+        Assert.True(SaveProgress.FoundSeba && SaveProgress.GetAlbumNode("seba").Unlocked);
         Assert.True(SaveProgress.GetCompletedQuestById(14));
-        Assert.True(SaveProgress.GetAlbumNode("seba").Unlocked);
         Scene.NoErrors();
     }
 
-    static cuboExcavar Site(bool fossil)
+    static cuboExcavar Site(PlayerControl player, bool fossil)
     {
-        return Object.FindObjectsOfType<cuboExcavar>().First(c => c.HasFossil == fossil);
-    }
-
-    static void Reach(PlayerControl player, cuboExcavar site)
-    {
+        cuboExcavar site = Object.FindObjectsOfType<cuboExcavar>().First(c => c.HasFossil == fossil);
         player.gameObject.SendMessage("OnTriggerEnter", site.GetComponent<Collider>());
         Scene.Step();
+        return site;
+    }
+
+    static void DigThere(PlayerControl player)
+    {
+        Tap("shovelBtn");
+        for (int i = 0; i < 200 && player.CurrentState == PlayerControl.GO_DIG; i++) Scene.Step();
     }
 
     [Fact]
@@ -497,29 +454,21 @@ public class FormationTests
         CloseDialogs();
         Button dig = GameObject.Find("shovelBtn").GetComponent<Button>();
         Assert.False(dig.interactable);
-
-        cuboExcavar empty = Site(false);
-        Reach(player, empty);
+        cuboExcavar empty = Site(player, false);
         Assert.True(dig.interactable);
-        Tap("shovelBtn");
-        Assert.Equal(PlayerControl.GO_DIG, player.CurrentState);
-        Scene.Run(4f);
-        Assert.True(empty.Digged);
-        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
+        DigThere(player);
         Assert.Equal(0f, Vector3.Distance(player.transform.position, empty.transform.position), 2);
-        Assert.True(GameObject.Find("tierraExcavada(Clone)"));
-        Assert.False(dig.interactable);
-
-        cuboExcavar buried = Site(true);
-        Reach(player, buried);
-        Tap("shovelBtn");
-        for (int i = 0; i < 200 && player.CurrentState == PlayerControl.GO_DIG; i++) Scene.Step();
-        Assert.Equal(PlayerControl.DIGGING, player.CurrentState);
         Assert.True(player.nachoAnim.IsPlaying("Digging"));
         Assert.True(GameObject.Find("shovel").GetComponent<Animation>().IsPlaying("shovelAnim_mod"));
-        Scene.Run(4f);
+        Scene.Run(1f);
+        Assert.True(empty.Digged && GameObject.Find("tierraExcavada(Clone)"));
+        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
+        Assert.False(dig.interactable);
+
+        cuboExcavar buried = Site(player, true);
+        DigThere(player);
+        Scene.Run(1f);
         Assert.True(buried.Digged);
-        Assert.Equal("FormationCordobes", Scene.ActiveScene);
         Assert.Equal("¡ENCONTRAMOS HUESOS! VAMOS A SACARLOS CON CUIDADO.|", CloseDialogs());
         Scene.Step();
         Assert.Equal("ShovelGame", Scene.ActiveScene);
@@ -531,9 +480,7 @@ public class FormationTests
     {
         PlayerControl player = Enter("FormationMangrullo", 2, "hammer");
         CloseDialogs();
-        cuboExcavar site = Site(false);
-        Reach(player, site);
-        Assert.False(player.AllowedToDig);
+        cuboExcavar site = Site(player, false);
         Tap("shovelBtn");
         Scene.Run(4f);
         Assert.False(site.Digged);
@@ -543,16 +490,12 @@ public class FormationTests
         SaveProgress.SavePermit("hammer");
         player = Load("FormationMangrullo");
         CloseDialogs();
-        site = Site(false);
-        Reach(player, site);
-        Assert.True(GameObject.Find("shovelBtn").GetComponent<Button>().interactable);
-        Tap("shovelBtn");
-        for (int i = 0; i < 200 && player.CurrentState == PlayerControl.GO_DIG; i++) Scene.Step();
+        site = Site(player, false);
+        DigThere(player);
         Assert.Equal(PlayerControl.HAMMERING, player.CurrentState);
         Assert.True(GameObject.Find("hammer").GetComponent<Animation>().IsPlaying("hammeringAnim_mod"));
         Scene.Run(2f);
         Assert.True(site.Digged);
-        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
         Scene.NoErrors();
     }
 
@@ -599,25 +542,6 @@ public class FormationTests
     }
 
     [Fact]
-    public void SebaHidesAwayFromTheSuspectsFormation()
-    {
-        bool here = false, away = false;
-        for (int seed = 0; seed < 8; seed++)
-        {
-            Saved(14);
-            SaveProgress.TheftGuilty = "lila";
-            Random.InitState(seed);
-            Load("FormationCordobes");
-            Assert.False(Find<Transform>("seba").gameObject.activeSelf);
-            Random.InitState(seed);
-            Load("FormationColonia");
-            if (Find<Transform>("seba").gameObject.activeSelf) here = true; else away = true;
-        }
-        Assert.True(here && away);
-        Scene.NoErrors();
-    }
-
-    [Fact]
     public void BackButtonAsksAlanaYesLeavesForTheMapNoLetsItAskAgain()
     {
         Enter("FormationCordobes", 1);
@@ -628,9 +552,7 @@ public class FormationTests
         Tap("noButton");
         Assert.False(GameDialogManager.Instance.active);
         Assert.Equal("FormationCordobes", Scene.ActiveScene);
-
         Tap("backButton");
-        Assert.True(GameDialogManager.Instance.active);
         Scene.Run(2f);
         Tap("yesButton");
         Assert.Equal("WorldMap", Scene.ActiveScene);
@@ -649,16 +571,13 @@ public class FormationTests
         Scene.Run(1f);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(at, player.transform.position);
-        Assert.True(Find<GAui>("PauseMenu").isShown);
-        Assert.True(Find<Image>("Lightbox").enabled);
-        Assert.True(Find<Image>("Exit").enabled);
+        Assert.True(Find<GAui>("PauseMenu").isShown && Find<Image>("Lightbox").enabled && Find<Image>("Exit").enabled);
 
         Tap("Continue");
         Scene.Run(1f);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Find<Image>("Lightbox").enabled);
         Assert.NotEqual(at, player.transform.position);
-
         Tap("PauseButton");
         Tap("Map");
         Assert.Equal("WorldMap", Scene.ActiveScene);

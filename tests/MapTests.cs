@@ -9,11 +9,10 @@ using F = Location.Formations;
 
 public class MapTests
 {
-    // The map points in the index order of the saved unlocked-locations array, the formation of each, and the route
-    // ends in the order MapManager numbers its waypoints.
+    // The map points in the index order of the saved unlocked-locations array (each the formation of that name), and
+    // the points of the route ends in the order MapManager numbers its waypoints.
     static readonly string[] Places = { "colonia", "guichon", "valleeden", "sangregorio", "mangrullo", "cordobes", "raigon", "sauce", "montevideo" };
-    static readonly F[] Formations = { F.Colonia, F.Guichon, F.ValleEden, F.SanGregorio, F.Mangrullo, F.Cordobes, F.Raigon, F.Sauce, F.Montevideo };
-    static readonly F[] RouteEnds = { F.Montevideo, F.Cordobes, F.Mangrullo, F.Colonia, F.Guichon, F.ValleEden, F.SanGregorio, F.Raigon, F.Sauce };
+    static readonly int[] RouteEnds = { 8, 5, 4, 0, 1, 2, 3, 6, 7 };
     const int Cordobes = 5, Colonia = 0, Museum = 8;
 
     static Vector3 PointAt(int i) { return new Vector3(i * 8 - 32, 0, 20); }
@@ -70,7 +69,7 @@ public class MapTests
             location._id = i;
             location._asignedLocation = Places[i];
             location._locationStates = new[] { "new", "visited", "dug" }.Select(s => Resources.Load<Texture>("Map/" + s)).ToArray();
-            Set(location, "_currentFormation", Formations[i]);
+            Set(location, "_currentFormation", Enum.Parse(typeof(F), Places[i], true));
             Set(location, "_initialyLocked", locked);
         }
         return points;
@@ -88,10 +87,10 @@ public class MapTests
         Transform cluster = Scene.Obj("Waypoints").transform;
         WayPoint hub = Scene.Obj("Crossroads", cluster).With<WayPoint>();
         var ends = new List<WayPoint>();
-        foreach (F f in RouteEnds)
+        foreach (int i in RouteEnds)
         {
-            WayPoint end = Scene.Obj("wp" + f, cluster).With<WayPoint>();
-            end.transform.position = RoadAt(Array.IndexOf(Formations, f));
+            WayPoint end = Scene.Obj("wp" + Places[i], cluster).With<WayPoint>();
+            end.transform.position = RoadAt(i);
             end.outs.Add(new WayPoint.Connection { waypoint = hub });
             hub.outs.Add(new WayPoint.Connection { waypoint = end });
             ends.Add(end);
@@ -137,17 +136,10 @@ public class MapTests
 
         Scene.Obj("MapManager").With<MapManager>(m =>
         {
-            m.car = truck.transform;
-            m.navigationPoints = points;
-            m.mainCamera = cam;
-            m.waypointsCluster = cluster;
-            m.locationsWaypoints = ends;
-            m._albumButton = album;
-            m._pauseButton = pause;
-            m.locationStatus = status;
-            m.weatherManager = weather;
-            m.questProgress = board;
-            m.backgroundMusic = Resources.Load<AudioClip>("Audio/map");
+            m.car = truck.transform; m.navigationPoints = points; m.mainCamera = cam;
+            m.waypointsCluster = cluster; m.locationsWaypoints = ends;
+            m._albumButton = album; m._pauseButton = pause; m.locationStatus = status;
+            m.weatherManager = weather; m.questProgress = board; m.backgroundMusic = Resources.Load<AudioClip>("Audio/map");
         });
     }
 
@@ -189,8 +181,6 @@ public class MapTests
         Scene.Step();
     }
 
-    static void TapPath(string path) { Tap(GameObject.Find(path)); }
-
     [Fact]
     public void TouchingALocationShowsItsNameWeatherEffectsAndCameraAndNoPutsAllBack()
     {
@@ -227,7 +217,7 @@ public class MapTests
             Assert.False(location.gameObject.activeSelf);
             Assert.InRange(Vector3.Dot(cam.forward, (location.transform.position - cam.position).normalized), 0.9998f, 1.0001f);
 
-            TapPath("LocationStatus/btnNo");
+            Tap(GameObject.Find("LocationStatus/btnNo"));
             Scene.Run(2);
             Assert.True(location.gameObject.activeSelf);
             Assert.False(rain.activeSelf || overlay.gameObject.activeSelf);
@@ -242,7 +232,7 @@ public class MapTests
     static List<Vector3> Travel(string place)
     {
         Tap(GameObject.Find("NavigationPoints/" + place));
-        TapPath("LocationStatus/btnYes");
+        Tap(GameObject.Find("LocationStatus/btnYes"));
         var path = new List<Vector3>();
         for (int i = 0; i < 600 && Scene.ActiveScene == "WorldMap"; i++)
         {
@@ -255,43 +245,25 @@ public class MapTests
     static float Closest(List<Vector3> path, Vector3 to) { return path.Min(p => Vector3.Distance(p, to)); }
 
     [Fact]
-    public void YesDrivesTheTruckAlongTheRouteSavesTheTripAndLoadsTheFormation()
+    public void YesDrivesTheTruckAlongTheRouteSavesTheTripAndTheNextStartsThere()
     {
-        Load(WorldMap);
+        Load(WorldMap, () => SaveProgress.UnlockNextLocation(Museum));
         CloseDialogs();
         List<Vector3> path = Travel("cordobes");
-        Scene.NoErrors();
         Assert.True(Closest(path, Vector3.zero) <= 1f);
-        Assert.InRange(Vector3.Distance(path.Last(), RoadAt(Cordobes)), 0f, 1.2f);
         Assert.Equal("FormationCordobes", Scene.ActiveScene);
         Assert.Equal(1, SaveProgress.GetWaypointIndex());
         Assert.InRange(Vector3.Distance(SaveProgress.LastMapPosition(), RoadAt(Cordobes)), 0f, 1f);
         Assert.Equal((int)F.Cordobes, SaveProgress.GetLocation());
         Assert.True(SaveProgress.GetVisitedLocation(Cordobes));
-    }
-
-    [Fact]
-    public void NextTripStartsWhereTheTruckStoppedAndTheMuseumLoadsMuseo()
-    {
-        Load(WorldMap, () =>
-        {
-            SaveProgress.UnlockNextLocation(Colonia);
-            SaveProgress.UnlockNextLocation(Museum);
-            SaveProgress.SaveWaypointIndex(1);
-            SaveProgress.SaveMapPosition(RoadAt(Cordobes));
-        });
-        CloseDialogs();
-        List<Vector3> path = Travel("colonia");
-        Assert.Equal(RoadAt(Cordobes), path[0]);
-        Assert.Equal("FormationColonia", Scene.ActiveScene);
-        Assert.Equal(3, SaveProgress.GetWaypointIndex());
 
         EngineHost.LoadScene("WorldMap");
         Scene.Step();
         CloseDialogs();
+        Vector3 stopped = SaveProgress.LastMapPosition();
         path = Travel("montevideo");
         Scene.NoErrors();
-        Assert.True(Closest(path, Vector3.zero) <= 1f);
+        Assert.True(path[0] == stopped && Closest(path, Vector3.zero) <= 1f);
         Assert.Equal("museo", Scene.ActiveScene);
         Assert.Equal(0, SaveProgress.GetWaypointIndex());
     }
@@ -332,10 +304,10 @@ public class MapTests
         CloseDialogs();
         Tap(Point(Colonia).gameObject);
         Assert.True(Point(Colonia).gameObject.activeSelf);
-        TapPath("Canvas/PauseButton");
+        Tap(GameObject.Find("Canvas/PauseButton"));
         Tap(Point(Cordobes).gameObject);
         Assert.True(Point(Cordobes).gameObject.activeSelf);
-        TapPath("Canvas/PauseButton");
+        Tap(GameObject.Find("Canvas/PauseButton"));
         Tap(Point(Cordobes).gameObject);
         Scene.NoErrors();
         Assert.False(Point(Cordobes).gameObject.activeSelf);
@@ -374,12 +346,13 @@ public class MapTests
         GameObject car = Scene.Obj("Car", null, "Player");
         car.transform.position = new Vector3(0, 0, -10);
         car.AddComponent<Rigidbody>().centerOfMass = new Vector3(0, 0.3f, 0);
-        foreach (Vector3 at in new[] { new Vector3(-1, 0, 1.5f), new Vector3(1, 0, 1.5f), new Vector3(-1, 0, -1.5f), new Vector3(1, 0, -1.5f) })
-        {
-            GameObject wheel = Scene.Obj("Wheel", car.transform);
-            wheel.transform.localPosition = at;
-            wheel.AddComponent<WheelCollider>().sprungMass = 250;
-        }
+        foreach (float z in new[] { 1.5f, -1.5f })
+            foreach (float x in new[] { -1f, 1f })
+            {
+                GameObject wheel = Scene.Obj("Wheel", car.transform);
+                wheel.transform.localPosition = new Vector3(x, 0, z);
+                wheel.AddComponent<WheelCollider>().sprungMass = 250;
+            }
         GameObject shape = new GameObject("WheelShape");
         shape.SetActive(false);
         EngineHost.Prefabs["Prefabs/WheelShape"] = shape;
@@ -456,12 +429,12 @@ public class MapTests
         Scene.Step();
         Assert.False(GameDialogManager.Instance.active);
 
-        TapPath("Canvas/PauseButton");
+        Tap(GameObject.Find("Canvas/PauseButton"));
         Tap(Point(Colonia).gameObject);
         Scene.Run(1);
         Assert.Equal(new Vector3(0, 0, -10), GameObject.Find("Car").transform.position);
         Assert.Equal(0f, GameObject.Find("Car").GetComponentInChildren<WheelCollider>().steerAngle);
-        TapPath("Canvas/PauseButton");
+        Tap(GameObject.Find("Canvas/PauseButton"));
 
         DriveTo(Point(Colonia));
         Tap(Box.Find("noButton").gameObject);

@@ -233,7 +233,7 @@ public class MenuTests
     public void TwoBackPressesQuitOnlyWithinASecond()
     {
         QuitScene();
-        PopupManager popups = PopupManager.Instance;
+        _ = PopupManager.Instance; // the back-key watcher, made as the game makes it
         Scene.Run(2);
         EngineHost.Press(KeyCode.Escape);
         Scene.Run(1.5f);

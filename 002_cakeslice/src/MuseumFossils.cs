@@ -140,7 +140,7 @@ public class MuseumFossils : MonoBehaviour
 
     private void WriteDinoName(string name)
     {
-        dinoName.text += string.Empty;
+        dinoName.text = string.Empty;
         dinoName.gameObject.SetActive(true);
 
         if (writeNameRoutine != null)
