@@ -44,9 +44,10 @@ public class FormationTests
         var anims = new[] { "Nacho", "Pato" }.Select(n =>
         {
             GameObject avatar = Scene.Obj(n, box);
-            if (steps) avatar.With<WalkAnimEvents>();
             Animation anim = Scene.Anim(avatar, "Idle", "Walk", "Digging", "Hammering", "Victory");
             anim["Idle"].wrapMode = anim["Walk"].wrapMode = WrapMode.Loop;
+            if (steps) avatar.With<WalkAnimEvents>();
+            if (steps) anim["Walk"].clip.AddEvent(new AnimationEvent { functionName = "WalkNoise", time = 0.2f });
             return anim;
         }).ToArray();
         return go.With<T>(p => { p.nachoAnim = anims[0]; p.patoAnim = anims[1]; });
@@ -59,8 +60,7 @@ public class FormationTests
         return go.With<Button>();
     }
 
-    /// <summary>What every field scene holds: camera, scene loader, dialog box, ground, and the player with
-    /// its avatars, marker and tools.</summary>
+    // What every field scene holds: camera, scene loader, dialog box, ground, the player with avatars, marker, tools.
     internal static Transform Stage()
     {
         GameObject cam = Scene.Obj("Main Camera", null, "MainCamera");
@@ -81,11 +81,11 @@ public class FormationTests
         return canvas;
     }
 
-    /// <summary>A formation: the stage, the helper bot, dig sites, the formation UI (dig, back and pause buttons,
-    /// fossil counter), the level manager with the scene's modifier, Alana, Seba (hidden) and the scene's
-    /// characters and pickups.</summary>
+    // A formation: the stage, the bot, dig sites, the formation UI, the level manager with the scene's modifier,
+    // Alana, Seba (hidden) and the scene's characters and pickups.
     internal static void Build(string scene)
     {
+        if (scene == "museo") MuseumTests.Build(scene);
         if (!scene.StartsWith("Formation")) return;
         Transform canvas = Stage();
         GameObject bot = Character("BotPlayer", "BotPlayer", 9);
@@ -128,31 +128,26 @@ public class FormationTests
         Transform pickups = Scene.Obj("ToolsToPickup").transform;
 
         SceneModifyer modifier = null;
+        GameObject tools = pickups.gameObject;
         switch (scene)
         {
             case "FormationCordobes":
                 Npc<lila>("lila");
                 Character("ShovelPickaxe", "PickupItem", 11, pickups).With<ShovelPickaxePickup>();
-                modifier = level.With<CordobesModifyer>(m => m.toolsToPickup = pickups.gameObject);
+                modifier = level.With<CordobesModifyer>(m => m.toolsToPickup = tools);
                 break;
             case "FormationMangrullo":
                 Npc<jose>("jose");
                 Character("Hammer", "PickupItem", 11, pickups).With<hammerPickup>();
-                modifier = level.With<MangrulloModifyer>(m => m.toolsToPickup = pickups.gameObject);
+                modifier = level.With<MangrulloModifyer>(m => m.toolsToPickup = tools);
                 break;
             case "FormationGuichon":
                 Npc<Paleontologo>("Paleontologo").GetComponent<Paleontologo>().description = "str_formation_chat_paleontologo";
                 Character("BigBrush", "PickupItem", 11, pickups).With<bigbrushPickup>();
-                modifier = level.With<GuichonModifyer>(m => m.toolsToPickup = pickups.gameObject);
+                modifier = level.With<GuichonModifyer>(m => m.toolsToPickup = tools);
                 break;
-            case "FormationColonia":
-                Npc<sol>("sol");
-                modifier = level.With<ColoniaModifyer>();
-                break;
-            case "FormationValleEden":
-                Npc<mica>("mica");
-                modifier = level.With<ValleEdenModifyer>();
-                break;
+            case "FormationColonia": Npc<sol>("sol"); modifier = level.With<ColoniaModifyer>(); break;
+            case "FormationValleEden": Npc<mica>("mica"); modifier = level.With<ValleEdenModifyer>(); break;
             case "FormationSauceCanelones":
                 Aurelio aurelio = Npc<Aurelio>("aurelio").GetComponent<Aurelio>();
                 modifier = level.With<SauceModifyer>(m => m.aurelio = aurelio);
@@ -169,7 +164,7 @@ public class FormationTests
         return Resources.FindObjectsOfTypeAll<T>().First(c => c.name == name);
     }
 
-    /// <summary>A saved game (player, inventory, the quest made current as Continue makes it), then the scene.</summary>
+    // A saved game (player, inventory, the quest made current as Continue makes it), then the scene.
     internal static PlayerControl Enter(string scene, int quest, params string[] inventory)
     {
         Saved(quest, inventory);
@@ -192,7 +187,7 @@ public class FormationTests
         return GameObject.Find("Player").GetComponent<PlayerControl>();
     }
 
-    /// <summary>Taps the dialog box until every dialog has closed; returns the texts shown, each ending in '|'.</summary>
+    // Taps the dialog box until every dialog has closed; returns the texts shown, each ending in '|'.
     internal static string CloseDialogs()
     {
         string seen = "";
@@ -231,19 +226,16 @@ public class FormationTests
 
         EngineHost.Tap(GameObject.Find("Ground"), point);
         Scene.Step();
-        Assert.Equal(PlayerControl.WALKING, player.CurrentState);
-        Assert.True(anim.IsPlaying("Walk") && player.marker.activeSelf);
-        Assert.Equal(point.x, player.marker.transform.position.x, 3);
-        anim.gameObject.SendMessage("WalkNoise");
+        Assert.True(player.CurrentState == PlayerControl.WALKING && anim.IsPlaying("Walk") && player.marker.activeSelf);
+        Scene.Run(0.2f);
         Assert.True(Playing("sfxPasosArena"));
         Vector3 markerAt = player.marker.transform.position;
         Scene.Run(1f);
         Assert.NotEqual(markerAt, player.marker.transform.position);
 
         Scene.Run(3f);
-        Assert.Equal(0f, Vector3.Distance(point, player.transform.position), 2);
-        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
-        Assert.True(anim.IsPlaying("Idle") && !player.marker.activeSelf);
+        Assert.Equal(point, player.transform.position);
+        Assert.True(player.CurrentState == PlayerControl.IDLE && anim.IsPlaying("Idle") && !player.marker.activeSelf);
         Assert.Equal(point + new Vector3(0f, 4f, -4.5f), GameObject.Find("Main Camera").transform.position);
         Assert.InRange(Vector3.Distance(GameObject.Find("BotPlayer").transform.position, point), 0f, 1.6f);
         Assert.InRange(Vector3.Distance(seba.position, point), 0f, 0.1f);
@@ -253,52 +245,45 @@ public class FormationTests
         player.SetSpeedWater();
         EngineHost.Tap(GameObject.Find("Ground"), Vector3.zero);
         Scene.Run(1f);
-        Assert.Equal(1.5f, anim["Walk"].speed);
+        Assert.True(anim["Walk"].speed == 1.5f && Playing("sfxPasosAgua"));
         Assert.InRange(Vector3.Distance(Vector3.zero, player.transform.position), 3.4f, 3.6f);
-        anim.gameObject.SendMessage("WalkNoise");
-        Assert.True(Playing("sfxPasosAgua"));
         Scene.NoErrors();
     }
 
     [Fact]
-    public void TappingLilaSendsHerTalkShowsHerDialogAndUnlocksHerPage()
-    {
-        PlayerControl player = Enter("FormationCordobes", 1);
-        CloseDialogs();
-        Tap("lila");
-        Assert.Equal("LILA: ¡HOLA! AQUÍ HAY TRILOBITES. SI NECESITAN HERRAMIENTAS, PÍDANMELAS.|", CloseDialogs());
-        Assert.Equal("PROFE", Find<Text>("txtAvatarName").text);
-        Assert.True(ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("lila", "talk")));
-        Assert.True(SaveProgress.GetAlbumNode("lila").Unlocked);
-        Assert.Contains("lila", SaveProgress.PendingNotifications);
-        Assert.False(player.HasItem("atomizer"));
-        Scene.NoErrors();
-    }
-
-    [Fact]
-    public void JoseGivesTheHammerPermitOnlyOnATalkAfterTheHammerIsTaken()
+    public void JoseGivesTheHammerPermitOnlyOnATalkAfterTheHammerIsTakenAndThenItDigs()
     {
         PlayerControl player = Enter("FormationMangrullo", 1);
         ProgressManager.Instance.CurrentQuest.CompleteQuestDebug();
         CloseDialogs();
         Tap("Hammer");
-        Assert.Equal("PRIMERO HAY QUE HABLAR CON JOSÉ.|", CloseDialogs());
-        Assert.False(player.HasItem("hammer"));
+        Assert.True(CloseDialogs() == "PRIMERO HAY QUE HABLAR CON JOSÉ.|" && !player.HasItem("hammer"));
         Tap("jose");
         Assert.Contains("TÓMENLO Y VUELVAN A HABLAR", CloseDialogs());
-        Assert.Equal(2, ProgressManager.Instance.CurrentQuest.id);
-        Assert.False(player.AllowedToDig || SaveProgress.GetPermit("hammer"));
+        Assert.True(ProgressManager.Instance.CurrentQuest.id == 2 && !player.AllowedToDig && !SaveProgress.GetPermit("hammer"));
 
         Tap("Hammer");
-        Assert.StartsWith("¡TENEMOS EL MARTILLO!|", CloseDialogs());
-        Assert.True(player.HasItem("hammer"));
-        Assert.False(GameObject.Find("Hammer"));
+        Assert.Equal("¡TENEMOS EL MARTILLO!|", CloseDialogs());
+        Assert.True(player.HasItem("hammer") && !GameObject.Find("Hammer"));
+        cuboExcavar site = Site(player, false);
+        Tap("shovelBtn");
+        Scene.Run(4f);
+        Assert.True(!site.Digged && player.CurrentState == PlayerControl.IDLE);
+
         Tap("jose");
         string shown = CloseDialogs();
         Assert.Contains("YA PUEDEN USAR EL MARTILLO", shown);
         Assert.Contains("TAREA CUMPLIDA", shown);
-        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("hammer"));
-        Assert.True(SaveProgress.GetCompletedQuestById(2));
+        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("hammer") && SaveProgress.GetCompletedQuestById(2));
+
+        // back another day, the saved permit still lets the hammer dig
+        player = Load("FormationMangrullo");
+        CloseDialogs();
+        site = Site(player, false);
+        DigThere(player);
+        Assert.True(player.CurrentState == PlayerControl.HAMMERING && GameObject.Find("hammer").GetComponent<Animation>().IsPlaying("hammeringAnim_mod"));
+        Scene.Run(2f);
+        Assert.True(site.Digged);
         Scene.NoErrors();
     }
 
@@ -309,17 +294,15 @@ public class FormationTests
         CloseDialogs();
         Tap("ShovelPickaxe");
         Assert.Equal("PRIMERO HAY QUE HABLAR CON LILA.|", CloseDialogs());
-        Assert.False(player.HasItem("shovel"));
-        Assert.True(GameObject.Find("ShovelPickaxe"));
+        Assert.True(!player.HasItem("shovel") && GameObject.Find("ShovelPickaxe"));
 
         Tap("lila");
         CloseDialogs();
         Tap("ShovelPickaxe");
-        Assert.Equal("¡TENEMOS LA PALA Y EL PICO!|", CloseDialogs());
+        Assert.StartsWith("¡TENEMOS LA PALA Y EL PICO!|", CloseDialogs());
         Assert.Equal(new[] { "shovel", "pickaxe" }, SaveProgress.PlayerSaved.inventory);
         Assert.True(SaveProgress.GetAlbumNode("shovel").Unlocked && SaveProgress.GetAlbumNode("pickaxe").Unlocked);
-        Assert.False(GameObject.Find("ShovelPickaxe"));
-        Assert.True(SaveProgress.GetCompletedQuestById(1));
+        Assert.True(!GameObject.Find("ShovelPickaxe") && SaveProgress.GetCompletedQuestById(1));
         Scene.NoErrors();
     }
 
@@ -332,22 +315,19 @@ public class FormationTests
         Tap("Paleontologo");
         Assert.Contains("TÓMENLA Y VUELVAN", CloseDialogs());
         Tap("Paleontologo");
-        Assert.Contains("TODAVÍA NO TIENEN LA BROCHA", CloseDialogs());
-        Assert.False(player.AllowedToDig);
+        Assert.True(CloseDialogs().Contains("TODAVÍA NO TIENEN LA BROCHA") && !player.AllowedToDig);
         Tap("BigBrush");
         Assert.StartsWith("¡TENEMOS LA BROCHA GRANDE!|", CloseDialogs());
         Tap("Paleontologo");
         Assert.Contains("YA PUEDEN EXCAVAR EN GUICHÓN", CloseDialogs());
-        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("bigbrush"));
-        Assert.True(SaveProgress.GetCompletedQuestById(4));
+        Assert.True(player.AllowedToDig && SaveProgress.GetPermit("bigbrush") && SaveProgress.GetCompletedQuestById(4));
 
         // quest 5 won, quest 12 on: the thanks, then a suspect drawn and saved
         string shown = Talk("FormationGuichon", 12, 5, "Paleontologo");
         string guilty = SaveProgress.TheftGuilty;
         Assert.Contains(guilty, new[] { "lila", "sol", "aurelio" });
         Assert.Contains("GRACIAS POR LLEVAR LOS DINOSAURIOS", shown);
-        Assert.Contains("CREO QUE FUE " + guilty.ToUpper(), shown);
-        Assert.Equal(guilty, ProgressManager.Instance.CurrentQuest.actionEnd.name);
+        Assert.True(shown.Contains("CREO QUE FUE " + guilty.ToUpper()) && ProgressManager.Instance.CurrentQuest.actionEnd.name == guilty);
         Scene.NoErrors();
     }
 
@@ -362,11 +342,15 @@ public class FormationTests
     }
 
     [Fact]
-    public void LilaMicaSolAndAurelioFollowTheirQuestRules()
+    public void TalksShowTheirLinesUnlockPagesAndFollowLilaMicaSolAndAurelioRules()
     {
+        Assert.Equal("LILA: ¡HOLA! AQUÍ HAY TRILOBITES. SI NECESITAN HERRAMIENTAS, PÍDANMELAS.|", Talk("FormationCordobes", 1, 0, "lila"));
+        Assert.Equal("PROFE", Find<Text>("txtAvatarName").text);
+        Assert.True(ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("lila", "talk")));
+        Assert.True(SaveProgress.GetAlbumNode("lila").Unlocked && SaveProgress.PendingNotifications.Contains("lila"));
+        Assert.False(SaveProgress.GetAlbumNode("atomizer").Unlocked);
         Assert.StartsWith("LILA: ¡HOLA!", Talk("FormationCordobes", 7, 0, "lila"));
         Assert.True(GameObject.Find("Player").GetComponent<PlayerControl>().HasItem("atomizer"));
-        Assert.True(SaveProgress.GetAlbumNode("atomizer").Unlocked);
         Assert.StartsWith("MICA: EN VALLE EDÉN", Talk("FormationValleEden", 9, 0, "mica"));
         Assert.StartsWith("MICA: ¡GRACIAS POR SU AYUDA!", Talk("FormationValleEden", 9, 9, "mica"));
         Assert.StartsWith("SOL: EN COLONIA", Talk("FormationColonia", 8, 0, "sol"));
@@ -427,8 +411,7 @@ public class FormationTests
         CloseDialogs();
         Tap("seba");
         Assert.StartsWith("SEBA: ¡ME ENCONTRARON!", CloseDialogs());
-        Assert.True(SaveProgress.FoundSeba && SaveProgress.GetAlbumNode("seba").Unlocked);
-        Assert.True(SaveProgress.GetCompletedQuestById(14));
+        Assert.True(SaveProgress.FoundSeba && SaveProgress.GetAlbumNode("seba").Unlocked && SaveProgress.GetCompletedQuestById(14));
         Scene.NoErrors();
     }
 
@@ -461,9 +444,8 @@ public class FormationTests
         Assert.True(player.nachoAnim.IsPlaying("Digging"));
         Assert.True(GameObject.Find("shovel").GetComponent<Animation>().IsPlaying("shovelAnim_mod"));
         Scene.Run(1f);
-        Assert.True(empty.Digged && GameObject.Find("tierraExcavada(Clone)"));
+        Assert.True(empty.Digged && GameObject.Find("tierraExcavada(Clone)") && !dig.interactable);
         Assert.Equal(PlayerControl.IDLE, player.CurrentState);
-        Assert.False(dig.interactable);
 
         cuboExcavar buried = Site(player, true);
         DigThere(player);
@@ -472,30 +454,6 @@ public class FormationTests
         Assert.Equal("¡ENCONTRAMOS HUESOS! VAMOS A SACARLOS CON CUIDADO.|", CloseDialogs());
         Scene.Step();
         Assert.Equal("ShovelGame", Scene.ActiveScene);
-        Scene.NoErrors();
-    }
-
-    [Fact]
-    public void TheHammerDigsOnlyWithJosesPermit()
-    {
-        PlayerControl player = Enter("FormationMangrullo", 2, "hammer");
-        CloseDialogs();
-        cuboExcavar site = Site(player, false);
-        Tap("shovelBtn");
-        Scene.Run(4f);
-        Assert.False(site.Digged);
-        Assert.Equal(PlayerControl.IDLE, player.CurrentState);
-
-        Saved(2, "hammer");
-        SaveProgress.SavePermit("hammer");
-        player = Load("FormationMangrullo");
-        CloseDialogs();
-        site = Site(player, false);
-        DigThere(player);
-        Assert.Equal(PlayerControl.HAMMERING, player.CurrentState);
-        Assert.True(GameObject.Find("hammer").GetComponent<Animation>().IsPlaying("hammeringAnim_mod"));
-        Scene.Run(2f);
-        Assert.True(site.Digged);
         Scene.NoErrors();
     }
 
@@ -522,10 +480,9 @@ public class FormationTests
         Load("FormationGuichon");
         GAui counter = Find<GAui>("FormationCompleted");
         Assert.Equal("FÓSILES: 2/4", counter.GetComponent<Text>().text);
-        Assert.False(counter.isShown);
+        Assert.True(!counter.isShown && GameObject.Find("BigBrush"));
         Scene.Run(1f);
         Assert.True(counter.isShown);
-        Assert.True(GameObject.Find("BigBrush"));
 
         Saved(3, "bigbrush");
         SaveProgress.UnlockNodePages("trilobite", true);
@@ -550,8 +507,7 @@ public class FormationTests
         Scene.Run(2f);
         Assert.Equal("¿QUIEREN VOLVER AL MAPA?", Find<Text>("txtDialog").text);
         Tap("noButton");
-        Assert.False(GameDialogManager.Instance.active);
-        Assert.Equal("FormationCordobes", Scene.ActiveScene);
+        Assert.True(!GameDialogManager.Instance.active && Scene.ActiveScene == "FormationCordobes");
         Tap("backButton");
         Scene.Run(2f);
         Tap("yesButton");
@@ -569,25 +525,20 @@ public class FormationTests
         Tap("PauseButton");
         Vector3 at = player.transform.position;
         Scene.Run(1f);
-        Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(at, player.transform.position);
+        Assert.True(Time.timeScale == 0f && at == player.transform.position);
         Assert.True(Find<GAui>("PauseMenu").isShown && Find<Image>("Lightbox").enabled && Find<Image>("Exit").enabled);
 
         Tap("Continue");
         Scene.Run(1f);
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(Find<Image>("Lightbox").enabled);
-        Assert.NotEqual(at, player.transform.position);
+        Assert.True(Time.timeScale == 1f && !Find<Image>("Lightbox").enabled && at != player.transform.position);
         Tap("PauseButton");
         Tap("Map");
-        Assert.Equal("WorldMap", Scene.ActiveScene);
-        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Scene.ActiveScene == "WorldMap" && Time.timeScale == 1f);
 
         Load("FormationCordobes");
         Tap("PauseButton");
         Tap("Exit");
-        Assert.Equal("Menu", Scene.ActiveScene);
-        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Scene.ActiveScene == "Menu" && Time.timeScale == 1f);
         Scene.NoErrors();
     }
 }

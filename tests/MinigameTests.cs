@@ -26,39 +26,30 @@ public class MinigameTests
         GameObject block = Scene.Obj("Block");
         Scene.Ui("BlockButton", Scene.Ui("Canvas").transform).With<Button>().onClick.AddListener(() => current.UseTool(block));
 
-        GameObject[] dust = new GameObject[2];
-        for (int i = 0; i < 2; i++)
-        {
-            dust[i] = new GameObject("Dust" + i);
-            dust[i].SetActive(false);
-            EngineHost.Prefabs["Prefabs/Dust" + i] = dust[i];
-        }
+        GameObject[] dust = { new GameObject("Dust0"), new GameObject("Dust1") };
+        foreach (GameObject d in dust) { d.SetActive(false); EngineHost.Prefabs["Prefabs/" + d.name] = d; }
         GameObject fossil = Scene.Obj("Fossil", null, "Fossil");
         fossil.transform.position = new Vector3(0f, 0f, 1f);
         fossil.With<Collider>();
         fossil.With<Fossil>(f => { f.dustGo = dust; f._name = "Megalodon"; });
 
         tools.Clear();
-        Tool<PalaTool>("Pala", BaseTerrainTool.ToolTypes.Pala);
-        Tool<PicoTool>("Pico", BaseTerrainTool.ToolTypes.Pico);
-        Tool<BaseTerrainTool>("Martillo", BaseTerrainTool.ToolTypes.Martillo);
-        Tool<BaseTerrainTool>("CepilloGrande", BaseTerrainTool.ToolTypes.CepilloGrande);
-        Tool<BaseTerrainTool>("CepilloChico", BaseTerrainTool.ToolTypes.CepilloChico);
-        GameObject water = Scene.Obj("_parts", Tool<BaseTerrainTool>("Spray", BaseTerrainTool.ToolTypes.Spray).transform);
-        water.SetActive(false);
+        Tool<PalaTool>(BaseTerrainTool.ToolTypes.Pala);
+        Tool<PicoTool>(BaseTerrainTool.ToolTypes.Pico);
+        for (var t = BaseTerrainTool.ToolTypes.Martillo; t <= BaseTerrainTool.ToolTypes.Spray; t++) Tool<BaseTerrainTool>(t);
+        Scene.Obj("_parts", tools["Spray"].transform).SetActive(false);
         Scene.Activate();
     }
 
-    static BaseTerrainTool Tool<T>(string name, BaseTerrainTool.ToolTypes type) where T : BaseTerrainTool
+    static void Tool<T>(BaseTerrainTool.ToolTypes type) where T : BaseTerrainTool
     {
-        GameObject go = Scene.Obj(name);
+        GameObject go = Scene.Obj(type.ToString());
         Scene.Obj("Collider", go.transform);
         T tool = go.With<T>(t => t._type = type);
         tool.OnRocksDestroyed += () => events.Add("rocks");
         tool.OnFossilCleaned += () => events.Add("cleaned");
         tool.OnFossilSprayed += () => events.Add("sprayed");
-        tools[name] = tool;
-        return tool;
+        tools[go.name] = tool;
     }
 
     static void Minigame(params string[] inventory)
@@ -71,17 +62,16 @@ public class MinigameTests
     }
 
     // The block's button with that tool in hand; a cleaning tool then rises over the fossil.
-    static void Use(string tool)
+    static void Use(string tool, float after = 2f)
     {
         current = tools[tool];
         EngineHost.Tap(GameObject.Find("BlockButton"));
-        Scene.Step();
         for (int i = 0; i < 20; i++)
         {
-            EngineHost.Tap(GameObject.Find("Fossil"));
             Scene.Step();
+            EngineHost.Tap(GameObject.Find("Fossil"));
         }
-        Scene.Run(2f);
+        Scene.Run(after);
     }
 
     static int Standing(int layer)
@@ -99,10 +89,8 @@ public class MinigameTests
         Assert.InRange(dirt, 40, 49);
 
         Use("Pala");
-        Assert.Equal(0, Standing(0));
-        Assert.Equal(3, Standing(1));
+        Assert.True(Standing(0) == 0 && Standing(1) == 3 && events.Count == 0);
         Assert.False(tools["Pala"].gameObject.activeSelf);
-        Assert.Empty(events);
         Use("Pico");
         Assert.Equal(0, Standing(1));
         Assert.Equal(new[] { "rocks" }, events.Distinct());
@@ -113,13 +101,7 @@ public class MinigameTests
         Assert.Equal(0, Dirt());
         Assert.Equal(new[] { "rocks", "cleaned" }, events.Distinct());
 
-        current = tools["Spray"];
-        EngineHost.Tap(GameObject.Find("BlockButton"));
-        for (int i = 0; i < 20; i++)
-        {
-            Scene.Step();
-            EngineHost.Tap(GameObject.Find("Fossil"));
-        }
+        Use("Spray", 0.1f);
         Assert.True(GameObject.Find("_parts"));
         Scene.Run(2f);
         Assert.False(GameObject.Find("_parts"));
@@ -133,8 +115,7 @@ public class MinigameTests
     {
         Minigame("bigbrush");
         Use("Martillo");
-        Assert.Equal(0, Standing(0));
-        Assert.Equal(3, Standing(1));
+        Assert.True(Standing(0) == 0 && Standing(1) == 3);
         Use("CepilloGrande");
         Assert.Equal(0, Dirt());
         Assert.Equal(new[] { "cleaned" }, events);
@@ -146,19 +127,18 @@ public class MinigameTests
     {
         Scene.Fresh();
         GameObject meter = Scene.Ui("FossilDamage");
-        Scene.Ui("Attempts", meter.transform).With<Text>();
+        Text attempts = Scene.Ui("Attempts", meter.transform).With<Text>();
         Image image = meter.With<Image>();
         Sprite[] states = Enumerable.Range(0, 9).Select(i => Resources.Load<Sprite>("Fossils/state" + i)).ToArray();
         FossilDamage damage = meter.With<FossilDamage>(d => d.fossilStates = states);
         Scene.Activate();
         Scene.Step();
-        Assert.Equal("0/9", meter.transform.Find("Attempts").GetComponent<Text>().text);
+        Assert.Equal("0/9", attempts.text);
         for (int hit = 1; hit <= 8; hit++)
         {
             damage.ReceiveDamage();
-            Assert.Same(states[hit], image.overrideSprite);
+            Assert.True(image.overrideSprite == states[hit] && !damage.IsBroken);
         }
-        Assert.False(damage.IsBroken);
         damage.ReceiveDamage();
         Assert.True(damage.IsBroken);
         Scene.NoErrors();
@@ -168,37 +148,28 @@ public class MinigameTests
     public void TheTutorialHandJumpsToTheFirstPointThenMovesPointToPoint()
     {
         Scene.Fresh();
-        Transform canvas = Scene.Ui("Canvas").transform;
-        Transform points = Scene.Ui("Points", canvas).transform;
+        Transform points = Scene.Ui("Points").transform, hand = Scene.Ui("Hand").transform;
         Vector3[] at = { new Vector3(100f, 50f, 0f), new Vector3(300f, 50f, 0f), new Vector3(300f, 250f, 0f) };
         foreach (Vector3 p in at) Scene.Ui("Point", points).transform.localPosition = p;
-        GameObject hand = Scene.Ui("Hand", canvas);
-        Scene.Ui("_background", hand.transform).With<Image>();
-        Transform images = Scene.Ui("_images", hand.transform).transform;
-        Scene.Ui("Hand", images);
-        Scene.Ui("Tap", images);
-        GestureTutorial tutorial = hand.With<GestureTutorial>(g => g._points = points);
+        Scene.Ui("_background", hand).With<Image>();
+        Transform images = Scene.Ui("_images", hand).transform;
+        GameObject plain = Scene.Ui("Hand", images), tap = Scene.Ui("Tap", images);
+        GestureTutorial tutorial = hand.gameObject.With<GestureTutorial>(g => g._points = points);
         int arrivals = 0;
         tutorial.OnMovementOver += () => { arrivals++; tutorial.MoveNext(); };
         Scene.Activate();
         Scene.Step();
 
         tutorial.StartWaypoints();
-        Assert.Equal(at[0], hand.transform.position);
-        Assert.True(tutorial.IsMoving());
+        Assert.True(hand.position == at[0] && tutorial.IsMoving());
         Scene.Run(1f);
         Assert.Equal(0, arrivals);
         Scene.Run(1.1f);
-        Assert.Equal(1, arrivals);
-        Assert.Equal(at[1], hand.transform.localPosition);
-        Assert.True(images.Find("Tap").gameObject.activeSelf);
+        Assert.True(arrivals == 1 && hand.localPosition == at[1] && tap.activeSelf);
         Scene.Run(2.1f);
-        Assert.Equal(2, arrivals);
-        Assert.Equal(at[2], hand.transform.localPosition);
+        Assert.True(arrivals == 2 && hand.localPosition == at[2]);
         Scene.Run(3f);
-        Assert.Equal(2, arrivals);
-        Assert.False(images.Find("Tap").gameObject.activeSelf);
-        Assert.True(images.Find("Hand").gameObject.activeSelf);
+        Assert.True(arrivals == 2 && !tap.activeSelf && plain.activeSelf);
         Scene.NoErrors();
     }
 }

@@ -10,9 +10,8 @@ public class MuseumTests
 
     // The museum as its scene holds it: the field stage, the level manager with the fossil gallery and the
     // museum modifier, the fossils on show and in the gallery, the fade, and the characters of the ending.
-    static void Build(string scene)
+    internal static void Build(string scene)
     {
-        if (scene != "museo") return;
         Transform canvas = FormationTests.Stage();
         GameObject level = Scene.Obj("LevelManager");
         level.With<LevelManager>(l => l.isMuseum = true);
@@ -27,10 +26,8 @@ public class MuseumTests
             Scene.Obj(name, gallery);
         }
         RotationManager viewer = Scene.Obj("Viewer").With<RotationManager>();
-        GameObject close = Scene.Ui("CloseGallery", canvas);
-        GameObject background = Scene.Ui("GalleryBackground", canvas);
+        GameObject close = Scene.Ui("CloseGallery", canvas), background = Scene.Ui("GalleryBackground", canvas);
         Text dinoName = Scene.Ui("DinoName", canvas).With<Text>();
-        GameObject back = Scene.Ui("backButton", canvas);
         MuseumFossils museum = level.With<MuseumFossils>(m =>
         {
             m._fossilsContainer = shown;
@@ -39,20 +36,19 @@ public class MuseumTests
             m.closeGallery = close.With<Button>();
             m.fossilGalleryBackground = background;
             m.dinoName = dinoName;
-            m.backButton = back;
+            m.backButton = Scene.Ui("backButton", canvas);
         });
         museum.closeGallery.onClick.AddListener(museum.OnCloseFossilGallery);
 
         GameObject fade = Scene.Ui("BlackFade", canvas);
         fade.With<Image>();
         Scene.Ui("Text", fade.transform).With<Text>();
-        GameObject alana = FormationTests.Npc<dra_alana>("dra_alana");
-        alana.With<AlanaPatrol>();
         GameObject seba = FormationTests.Npc<seba>("seba");
         seba.With<SebaPatrol>();
-        MuseumModifyer modifier = level.With<MuseumModifyer>(m =>
+        level.With<MuseumModifyer>(m =>
         {
-            m.dra_alana = alana;
+            m.dra_alana = FormationTests.Npc<dra_alana>("dra_alana");
+            m.dra_alana.With<AlanaPatrol>();
             m.seba = seba;
             m.blackFade = fade;
             m.sceneloader = FormationTests.Find<SceneLoader>("SceneLoader");
@@ -73,14 +69,9 @@ public class MuseumTests
 
     static void Museum(int quest)
     {
-        Scene.Fresh(Build);
-        SaveProgress.Reset();
-        SaveProgress.SetSoundEnabled(true);
-        SaveProgress.PlayerSaved = new PlayerNode("Pato", new string[2]);
-        if (quest > 0) ProgressManager.Instance.AddQuest(SaveProgress.GetQuestById(quest));
+        FormationTests.Saved(quest);
         SaveProgress.UnlockNodePages("megalodon", true);
-        EngineHost.LoadScene("museo");
-        Scene.Step(2);
+        FormationTests.Load("museo");
     }
 
     [Fact]
@@ -88,15 +79,13 @@ public class MuseumTests
     {
         Museum(3);
         FormationTests.CloseDialogs();
-        Assert.True(GameObject.Find("Fossils/Megalodon"));
-        Assert.False(GameObject.Find("Fossils/Trilobite"));
+        Assert.True(GameObject.Find("Fossils/Megalodon") && !GameObject.Find("Fossils/Trilobite"));
         PlayerControl player = GameObject.Find("Player").GetComponent<PlayerControl>();
 
         FormationTests.Tap("Fossils/Megalodon");
         GameObject shown = GameObject.Find("Gallery/Megalodon");
         Assert.Same(shown, GameObject.Find("Viewer").GetComponent<RotationManager>().toRotate);
-        Assert.True(GameObject.Find("CloseGallery"));
-        Assert.False(GameObject.Find("backButton"));
+        Assert.True(GameObject.Find("CloseGallery") && !GameObject.Find("backButton"));
         Text name = GameObject.Find("DinoName").GetComponent<Text>();
         Assert.NotEqual("MEGALODÓN", name.text);
         Scene.Run(1f);
@@ -116,9 +105,7 @@ public class MuseumTests
         Assert.Equal(PlayerControl.IDLE, player.CurrentState);
 
         FormationTests.Tap("CloseGallery");
-        Assert.False(shown.activeSelf);
-        Assert.False(GameObject.Find("CloseGallery"));
-        Assert.True(GameObject.Find("backButton"));
+        Assert.True(!shown.activeSelf && !GameObject.Find("CloseGallery") && GameObject.Find("backButton"));
         Assert.Equal("", name.text);
         EngineHost.Tap(GameObject.Find("Ground"), new Vector3(3f, 0f, 3f));
         Scene.Step();
@@ -143,18 +130,15 @@ public class MuseumTests
     public void TheIntroShowsBeforeAnyQuestWithSkipAndIsSavedWhenOver()
     {
         Museum(0);
-        Assert.True(GameDialogManager.Instance.active);
-        Assert.True(GameObject.Find("skipButton"));
+        Assert.True(GameDialogManager.Instance.active && GameObject.Find("skipButton"));
         Assert.Equal(4, FormationTests.CloseDialogs().Split('|').Length - 1);
-        Assert.True(SaveProgress.WasIntroSkipped());
-        Assert.False(FormationTests.Find<Transform>("skipButton").gameObject.activeSelf);
+        Assert.True(SaveProgress.WasIntroSkipped() && !GameObject.Find("skipButton"));
         Assert.Null(ProgressManager.Instance.CurrentQuest);
 
         Museum(0);
         Scene.Run(1f);
         FormationTests.Tap("skipButton");
-        Assert.False(GameDialogManager.Instance.active);
-        Assert.True(SaveProgress.WasIntroSkipped());
+        Assert.True(!GameDialogManager.Instance.active && SaveProgress.WasIntroSkipped());
         Scene.NoErrors();
     }
 
@@ -164,22 +148,18 @@ public class MuseumTests
         Museum(15);
         Text text = FormationTests.Find<Text>("Text");
         Scene.Run(7.5f);
-        Assert.True(GameObject.Find("BlackFade"));
-        Assert.Equal("UNAS HORAS DESPUÉS...", text.text);
+        Assert.True(GameObject.Find("BlackFade") && text.text == "UNAS HORAS DESPUÉS...");
         Scene.Run(3f);
         Assert.Equal("", text.text);
         foreach (string name in Cast.Skip(1).Append("dra_alana"))
             Assert.True(GameObject.Find(name).GetComponent<Dialogable>().clapping, name);
-        Assert.True(GameObject.Find("aurelio").GetComponent<Animation>().IsPlaying("clapping_aurelio"));
-        Assert.True(GameObject.Find("juan"));
+        Assert.True(GameObject.Find("aurelio").GetComponent<Animation>().IsPlaying("clapping_aurelio") && GameObject.Find("juan"));
         Scene.Run(3.5f);
-        Assert.False(GameObject.Find("BlackFade"));
-        Assert.True(GameDialogManager.Instance.active);
+        Assert.True(!GameObject.Find("BlackFade") && GameDialogManager.Instance.active);
         Assert.Contains("¡LOS FÓSILES VOLVIERON AL MUSEO!", FormationTests.CloseDialogs());
         Assert.False(SaveProgress.GameCompleted);
         Scene.Run(2.1f);
-        Assert.True(SaveProgress.GameCompleted);
-        Assert.Equal("WorldMap", Scene.ActiveScene);
+        Assert.True(SaveProgress.GameCompleted && Scene.ActiveScene == "WorldMap");
         Scene.NoErrors();
     }
 }

@@ -520,7 +520,7 @@ public class GameDialogManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the dialog of that key. While another dialog shows, it waits its turn, or with
+    /// Shows the dialog of that key. While another dialog shows, it waits its turn (once), or with
     /// waitTurn false takes its place.
     /// </summary>
     public void ShowDialog(string key, bool waitTurn)
@@ -530,7 +530,9 @@ public class GameDialogManager : MonoBehaviour
 
         if (isActive && waitTurn)
         {
-            pendingDialogs.Enqueue(key);
+            // A dialog already showing or waiting is not asked twice.
+            if ((currAltDialog == null || currAltDialog.key != key) && !pendingDialogs.Contains(key))
+                pendingDialogs.Enqueue(key);
             return;
         }
 
