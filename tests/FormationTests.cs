@@ -106,7 +106,7 @@ public class FormationTests
         Btn("backButton", canvas).gameObject.With<BackButton>();
         Button pause = Btn("PauseButton", canvas);
         GameObject menu = Scene.Ui("PauseMenu", canvas);
-        menu.With<GAui>();
+        menu.With<GAui>(g => { g.moveOutCallback = "AfterExitAnimation"; g.moveOutCallbackTarget = pause.gameObject; });
         pause.gameObject.With<PauseButton>(p =>
         {
             p._lightbox = Scene.Ui("Lightbox", canvas).With<Image>();
@@ -531,6 +531,7 @@ public class FormationTests
         Tap("Continue");
         Scene.Run(1f);
         Assert.True(Time.timeScale == 1f && !Find<Image>("Lightbox").enabled && at != player.transform.position);
+        Assert.False(Find<Image>("Exit").enabled);
         Tap("PauseButton");
         Tap("Map");
         Assert.True(Scene.ActiveScene == "WorldMap" && Time.timeScale == 1f);

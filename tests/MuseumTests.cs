@@ -162,4 +162,15 @@ public class MuseumTests
         Assert.True(SaveProgress.GameCompleted && Scene.ActiveScene == "WorldMap");
         Scene.NoErrors();
     }
+
+    [Fact]
+    public void DebugKeyTwoPlaysTheEndingBeforeQuestFifteen()
+    {
+        Museum(13);
+        EngineHost.Press(KeyCode.Alpha2);
+        Scene.Run(7.5f);
+        Assert.True(GameObject.Find("BlackFade") && FormationTests.Find<Text>("Text").text == "UNAS HORAS DESPUÉS...");
+        Assert.True(GameObject.Find("dra_alana").GetComponent<Dialogable>().clapping);
+        Scene.NoErrors();
+    }
 }

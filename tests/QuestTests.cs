@@ -88,6 +88,7 @@ public class QuestTests
         Assert.StartsWith("¡BIENVENIDOS A CORDOBÉS!", shown[0]);
         Assert.StartsWith("LILA:", shown[1]);
         Assert.StartsWith("¡TAREA CUMPLIDA!", shown[2]);
+        Assert.False(popup); // it moved out after 4 s and was removed, so the next popup can show
 
         // the end action again shows nothing more
         Send("shovelpickaxe", "taken");

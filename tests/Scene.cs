@@ -67,7 +67,7 @@ public static class Scene
             f.SetValue(fx, Resources.Load<AudioClip>("Audio/" + f.Name));
         PopupManager popups = Prefab("Prefabs/Managers/PopupManager").AddComponent<PopupManager>();
         GameObject popup = Ui("PopupPrimary", popups.transform);
-        popup.AddComponent<GAui>();
+        popup.AddComponent<GAui>().moveOutCallback = "OnCloseTimeUp";
         popup.AddComponent<PopupPrimary>().blockUI = Ui("BlockUI", popup.transform);
         Ui("Message", popup.transform).AddComponent<Text>();
         popups.popupPrimaryPrefab = popups.popupSidePrefab = popup;

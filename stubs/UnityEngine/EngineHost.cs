@@ -82,7 +82,7 @@ namespace UnityEngine
             pending.mouseDown = pending.mouseHeld = true;
             pending.tapTarget = target;
             pending.tapPoint = hitPoint;
-            pending.touches.Add(new Touch { fingerId = 0, phase = TouchPhase.Began, tapCount = 1 });
+            pending.touches.Add(new Touch { fingerId = 0, phase = TouchPhase.Began });
         }
 
         public static void Drag(Vector2 delta)
@@ -356,7 +356,7 @@ namespace UnityEngine
 
         // --- coroutines and Invoke --------------------------------------------------------------
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -364,7 +364,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine(owner, routine, methodName);
+            var c = new Coroutine(owner, routine);
             routines.Add(c);
             c.Advance();
             return c;
@@ -389,12 +389,12 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float time, repeat;
+            public float time;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay });
         }
 
         static void RunInvokes()
@@ -403,8 +403,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(i) || i.time > Time.time + 1e-4f) continue;
                 if (!i.owner) { invokes.Remove(i); continue; }
-                if (i.repeat > 0f) i.time += i.repeat;
-                else invokes.Remove(i);
+                invokes.Remove(i);
                 if (FindMethod(i.owner.GetType(), i.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
                 else Call(i.owner, i.method);

@@ -2,7 +2,6 @@
 // the GetComponent family, enabled state, coroutines, Invoke and print.
 using System;
 using System.Collections;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -22,22 +21,13 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return gameObjectField.tag == tag; }
 
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObjectField.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObjectField.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { gameObjectField.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObjectField.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectField.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectField.BroadcastMessage(methodName, parameter, options);
-        }
     }
 
     public class Behaviour : Component
@@ -70,38 +60,25 @@ namespace UnityEngine
 
         // --- coroutines -------------------------------------------------------------------------
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = EngineHost.FindMethod(GetType(), methodName, value != null ? 1 : 0);
+            var m = EngineHost.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, value != null ? new[] { value } : null);
-            return EngineHost.StartRoutine(this, routine, methodName);
+            return EngineHost.StartRoutine(this, (IEnumerator)m.Invoke(this, null));
         }
 
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopRoutines(this, c => c.root == routine); }
 
         public void StopCoroutine(Coroutine routine) { EngineHost.StopRoutines(this, c => c == routine); }
 
-        public void StopCoroutine(string methodName) { EngineHost.StopRoutines(this, c => c.methodName == methodName); }
 
         public void StopAllCoroutines() { EngineHost.StopRoutines(this, c => true); }
 
         // --- Invoke -----------------------------------------------------------------------------
 
-        public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
+        public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
 
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
-
-        public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking() { return EngineHost.invokes.Any(i => i.owner == this); }
-
-        public bool IsInvoking(string methodName) { return EngineHost.invokes.Any(i => i.owner == this && i.method == methodName); }
     }
 }

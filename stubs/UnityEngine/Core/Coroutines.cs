@@ -1,5 +1,5 @@
 // Stands in for the engine's coroutine types: YieldInstruction, Coroutine, WaitForSeconds (scaled time),
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate and AsyncOperation. A Coroutine runs at once
+// WaitForEndOfFrame, WaitForFixedUpdate and AsyncOperation. A Coroutine runs at once
 // up to its first yield, then EngineHost's frame loop resumes it when what it waits for has come.
 using System;
 using System.Collections;
@@ -15,43 +15,29 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal bool isDone;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal const int NextFrame = 0, Seconds = 1, Realtime = 2, EndOfFrame = 3, Fixed = 4, Other = 5;
+        internal const int NextFrame = 0, Seconds = 1, EndOfFrame = 3, Fixed = 4, Other = 5;
 
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal readonly string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int waitKind, waitFrame;
         float waitUntil;
         object waitOn;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
-            this.methodName = methodName;
             stack.Push(routine);
         }
 
@@ -65,7 +51,6 @@ namespace UnityEngine
             {
                 case NextFrame: return waitFrame < Time.frameCount;
                 case Seconds: return waitFrame < Time.frameCount && Time.time + 1e-4f >= waitUntil;
-                case Realtime: return waitFrame < Time.frameCount && Time.realtimeSinceStartup + 1e-4f >= waitUntil;
                 case Other: return waitOn is Coroutine c ? c.done : ((AsyncOperation)waitOn).isDone;
                 default: return false;
             }
@@ -93,7 +78,6 @@ namespace UnityEngine
                 if (y is Coroutine c) { if (c.done) continue; waitKind = Other; waitOn = c; return; }
                 if (y is AsyncOperation op) { waitKind = Other; waitOn = op; return; }
                 if (y is WaitForSeconds ws) { waitKind = Seconds; waitUntil = Time.time + ws.seconds; return; }
-                if (y is WaitForSecondsRealtime wr) { waitKind = Realtime; waitUntil = Time.realtimeSinceStartup + wr.seconds; return; }
                 waitKind = y is WaitForEndOfFrame ? EndOfFrame : y is WaitForFixedUpdate ? Fixed : NextFrame;
                 return;
             }

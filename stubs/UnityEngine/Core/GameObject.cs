@@ -17,7 +17,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, null) { }
 
@@ -41,8 +40,6 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
 
         public GameObject gameObject { get { return this; } }
-
-        public Scene scene { get { return new Scene(transform.root.gameObject.sceneRecord); } }
 
         public bool activeSelf { get { return activeSelfField; } internal set { activeSelfField = value; } }
 
@@ -106,20 +103,12 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() { return components.OfType<T>().Where(c => !((Component)(object)c).destroyed).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
-        public Component GetComponentInChildren(Type type) { return (Component)CollectInChildren(type, false).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -135,40 +124,18 @@ namespace UnityEngine
                     yield return c;
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         // --- messages ---------------------------------------------------------------------------
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed)
                     received |= EngineHost.CallMessage(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.children.ToArray())
-                if (child.gameObject.activeInHierarchy) child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         // --- lookups ----------------------------------------------------------------------------
@@ -202,6 +169,4 @@ namespace UnityEngine
             return EngineHost.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

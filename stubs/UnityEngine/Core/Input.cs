@@ -4,29 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55,
-        Alpha8 = 56, Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108,
-        M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120,
-        Y = 121, Z = 122,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
-    }
+    public enum KeyCode { None = 0, Escape = 27, Alpha1 = 49, Alpha2 = 50 }
 
     public static class Input
     {
@@ -53,12 +40,6 @@ namespace UnityEngine
                 mousePositionValue = new Vector3(p.x, p.y, 0f);
             }
             mousePositionValue += new Vector3(current.drag.x, current.drag.y, 0f);
-            for (int i = 0; i < current.touches.Count; i++)
-            {
-                Touch t = current.touches[i];
-                t.position = new Vector2(mousePositionValue.x, mousePositionValue.y);
-                current.touches[i] = t;
-            }
         }
 
         public static Vector3 mousePosition { get { return mousePositionValue; } }
@@ -75,14 +56,7 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return current.touches.ToArray(); } }
 
-        public static bool touchSupported { get { return true; } }
-
         public static bool GetKeyDown(KeyCode key) { return current.keys.Contains(key); }
 
-        public static bool GetKey(KeyCode key) { return current.keys.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return false; }
-
-        public static bool anyKeyDown { get { return current.keys.Count > 0 || current.mouseDown; } }
     }
 }

@@ -49,8 +49,6 @@ namespace UnityEngine
             EngineHost.QueueDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj, true); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -59,9 +57,7 @@ namespace UnityEngine
 
         // --- Find -------------------------------------------------------------------------------
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectsOfType(typeof(T)).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 
@@ -73,40 +69,21 @@ namespace UnityEngine
 
         // --- Instantiate ------------------------------------------------------------------------
 
-        public static Object Instantiate(Object original) { return Clone(original, null, null, null, false); }
-
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, null, null, false); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, null, null, instantiateInWorldSpace);
-        }
+        public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Clone(original, null, position, rotation, false);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, position, rotation, false);
+            return Clone(original, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldSpace)
+        static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -126,10 +103,7 @@ namespace UnityEngine
                     if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
                 clone.name = srcGo.name + "(Clone)";
                 if (EngineHost.IsPrefabRoot(srcGo)) clone.activeSelf = true;
-                Transform t = clone.transform, st = srcGo.transform;
-                if (parent != null) t.SetParent(parent, false);
-                if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-                else if (parent != null && worldSpace) { t.position = st.position; t.rotation = st.rotation; }
+                if (position.HasValue) { clone.transform.position = position.Value; clone.transform.rotation = rotation.Value; }
             }
             EngineHost.ActivateIfActive(clone);
             return original is GameObject ? (Object)clone : (Object)map[original];

@@ -23,15 +23,11 @@ namespace UnityEngine
             this.origin = origin;
             this.direction = direction.normalized;
         }
-
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
         internal Transform hitTransform;
         public Transform transform { get { return hitTransform; } }
@@ -39,8 +35,6 @@ namespace UnityEngine
 
     public class Collider : Behaviour
     {
-        public bool isTrigger;
-
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
@@ -54,7 +48,6 @@ namespace UnityEngine
     {
         public const int AllLayers = -1;
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int IgnoreRaycastLayer = 1 << 2;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
@@ -66,22 +59,14 @@ namespace UnityEngine
             Collider[] colliders = target.GetComponents<Collider>();
             if (colliders.Length > 0 && !colliders.Any(c => c.enabled)) return false;
             Vector3 point = EngineHost.PointerHitPoint;
-            float distance = (point - origin).magnitude;
-            if (distance > maxDistance) return false;
+            if ((point - origin).magnitude > maxDistance) return false;
             hit = new RaycastHit
             {
                 point = point,
-                normal = (origin - point).normalized,
-                distance = distance,
                 collider = colliders.FirstOrDefault(c => c.enabled),
                 hitTransform = target.transform
             };
             return true;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            return HitTarget(origin, float.PositiveInfinity, DefaultRaycastLayers, out _);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = DefaultRaycastLayers)
@@ -89,24 +74,9 @@ namespace UnityEngine
             return HitTarget(origin, maxDistance, layerMask, out _);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return HitTarget(origin, maxDistance, layerMask, out hitInfo);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return HitTarget(ray.origin, maxDistance, layerMask, out _);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return HitTarget(ray.origin, maxDistance, layerMask, out hitInfo);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return HitTarget(ray.origin, maxDistance, layerMask, out RaycastHit hit) ? new[] { hit } : new RaycastHit[0];
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -145,8 +115,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < Names.Length ? Names[layer] : ""; }
-
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -159,21 +127,10 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        float? aspectOverride;
 
         // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main
@@ -188,18 +145,12 @@ namespace UnityEngine
             }
         }
 
-        public float aspect
-        {
-            get { return aspectOverride ?? Screen.width * rect.width / Mathf.Max(1f, Screen.height * rect.height); }
-            set { aspectOverride = value; }
-        }
+        float aspect { get { return Screen.width * rect.width / Mathf.Max(1f, Screen.height * rect.height); } }
 
-        public void ResetAspect() { aspectOverride = null; }
+        int pixelWidth { get { return (int)(Screen.width * rect.width); } }
+        int pixelHeight { get { return (int)(Screen.height * rect.height); } }
 
-        public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
-        public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
-
-        float HalfHeight(float z) { return orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5 * Math.PI / 180.0); }
+        float HalfHeight(float z) { return z * (float)Math.Tan(fieldOfView * 0.5 * Math.PI / 180.0); }
 
         // Camera-space point (x right, y up, z forward) of a screen point at depth z.
         Vector3 ScreenToLocal(Vector3 p, float z)
@@ -212,7 +163,6 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            if (orthographic) return new Ray(transform.TransformPoint(ScreenToLocal(pos, 0f)), transform.forward);
             Vector3 local = ScreenToLocal(pos, 1f);
             return new Ray(transform.position, transform.rotation * local);
         }
@@ -231,17 +181,6 @@ namespace UnityEngine
             float nx = local.x / (h * aspect), ny = local.y / h;
             return new Vector3(Screen.width * rect.x + (nx + 1f) * 0.5f * pixelWidth,
                 Screen.height * rect.y + (ny + 1f) * 0.5f * pixelHeight, local.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 world)
-        {
-            Vector3 s = WorldToScreenPoint(world);
-            return new Vector3((s.x - Screen.width * rect.x) / pixelWidth, (s.y - Screen.height * rect.y) / pixelHeight, s.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            return ScreenToWorldPoint(new Vector3(Screen.width * rect.x + v.x * pixelWidth, Screen.height * rect.y + v.y * pixelHeight, v.z));
         }
     }
 }

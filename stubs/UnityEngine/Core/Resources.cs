@@ -13,13 +13,9 @@ namespace UnityEngine
     {
         readonly string content;
 
-        public TextAsset() : this("") { }
-
         public TextAsset(string text) { content = text; }
 
         public string text { get { return content; } }
-
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
 
         public override string ToString() { return content; }
     }
@@ -46,7 +42,7 @@ namespace UnityEngine
             Object result = null;
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
-                string file = new[] { ".json", ".txt", ".bytes", ".csv", "" }
+                string file = new[] { ".json", ".txt" }
                     .Select(ext => Path.Combine(AppContext.BaseDirectory, "Resources", path + ext))
                     .FirstOrDefault(File.Exists);
                 if (file != null) result = new TextAsset(File.ReadAllText(file));
@@ -61,17 +57,9 @@ namespace UnityEngine
             return result;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T one = Load<T>(path);
-            return one != null ? new[] { one } : new T[0];
-        }
-
         // Every live object of the type, inactive ones included (registered prefabs are not in a scene).
         public static Object[] FindObjectsOfTypeAll(Type type) { return EngineHost.FindAll(type, true); }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])FindObjectsOfTypeAll(typeof(T)); }
-
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 }

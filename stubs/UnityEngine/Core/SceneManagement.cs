@@ -19,13 +19,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return record != null ? record.name : null; } }
         public int buildIndex { get { return record != null ? record.buildIndex : -1; } }
-        public bool isLoaded { get { return record != null && record.loaded; } }
-        public bool IsValid() { return record != null; }
-
-        public static bool operator ==(Scene a, Scene b) { return a.record == b.record; }
-        public static bool operator !=(Scene a, Scene b) { return a.record != b.record; }
-        public override bool Equals(object o) { return o is Scene s && s.record == record; }
-        public override int GetHashCode() { return record != null ? record.GetHashCode() : 0; }
     }
 
     public static class SceneManager
@@ -34,7 +27,6 @@ namespace UnityEngine.SceneManagement
         {
             public string name;
             public int buildIndex;
-            public bool loaded = true;
         }
 
         sealed class PendingLoad
@@ -47,31 +39,19 @@ namespace UnityEngine.SceneManagement
 
         static SceneRecord active = new SceneRecord { name = "", buildIndex = -1 };
         static SceneRecord building;
-        static readonly List<SceneRecord> loaded = new List<SceneRecord> { active };
         static readonly List<PendingLoad> queue = new List<PendingLoad>();
         internal static readonly SceneRecord DontDestroyScene = new SceneRecord { name = "DontDestroyOnLoad", buildIndex = -1 };
 
         // The scene a new object belongs to: the one being built, else the active one.
         internal static SceneRecord CreationScene { get { return building ?? active; } }
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return BuildList().Length; } }
-
         public static Scene GetActiveScene() { return new Scene(active); }
 
-        public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
-
         public static void LoadScene(string sceneName) { Enqueue(sceneName, -1, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Enqueue(sceneName, -1, mode); }
         public static void LoadScene(int sceneBuildIndex) { Enqueue(null, sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Enqueue(null, sceneBuildIndex, mode); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Enqueue(sceneName, -1, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Enqueue(sceneName, -1, mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Enqueue(null, sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Enqueue(null, sceneBuildIndex, mode); }
 
         static AsyncOperation Enqueue(string name, int index, LoadSceneMode mode)
         {
@@ -85,10 +65,9 @@ namespace UnityEngine.SceneManagement
             for (int guard = 0; guard < 8 && queue.Count > 0; guard++)
                 foreach (PendingLoad p in queue.ToArray())
                 {
-                    if (!p.op.allowSceneActivation) continue;
                     queue.Remove(p);
                     LoadNow(p.name, p.index, p.mode);
-                    p.op.Complete();
+                    p.op.isDone = true;
                 }
         }
 
@@ -127,11 +106,8 @@ namespace UnityEngine.SceneManagement
                     if (g.transform.parent == null && root.sceneRecord != DontDestroyScene && !EngineHost.IsPrefabRoot(root))
                         EngineHost.DestroyNow(g, true);
                 }
-                foreach (SceneRecord s in loaded) s.loaded = false;
-                loaded.Clear();
                 active = record;
             }
-            loaded.Add(record);
             building = record;
             try
             {
@@ -140,18 +116,13 @@ namespace UnityEngine.SceneManagement
             }
             finally { building = null; }
             EngineHost.ActivateAllRoots();
-            sceneLoaded?.Invoke(new Scene(record), mode);
         }
 
         internal static void ResetScenes()
         {
             queue.Clear();
-            foreach (SceneRecord s in loaded) s.loaded = false;
-            loaded.Clear();
             active = new SceneRecord { name = "", buildIndex = -1 };
-            loaded.Add(active);
             building = null;
-            sceneLoaded = null;
         }
     }
 }

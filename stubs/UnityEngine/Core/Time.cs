@@ -10,16 +10,13 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void ResetTime()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -30,16 +27,10 @@ namespace UnityEngine
             unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
-            unscaledTime += frame;
-            realtimeSinceStartup += frame;
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -59,28 +50,13 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static int targetFrameRate = -1;
-
-        public static string persistentDataPath
-        {
-            get
-            {
-                string p = Path.Combine(Path.GetTempPath(), "engine-standin-data");
-                Directory.CreateDirectory(p);
-                return p;
-            }
-        }
 
         public static void Quit() { EngineHost.QuitRequested = true; }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     // The device's screen: 1920x1080 unless SetResolution (the host standing in for another device) changes it.
@@ -89,8 +65,7 @@ namespace UnityEngine
         static int w = 1920, h = 1080;
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = w, height = h }; } }
         public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
     }
 
@@ -107,7 +82,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static ILogger unityLogger { get; } = new StandInLogger();
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(string prefix, object message)
         {
@@ -118,14 +92,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
 
         // Exceptions of game scripts are always recorded, so a test can see them.
         public static void LogException(Exception exception)
@@ -135,11 +103,6 @@ namespace UnityEngine
             EngineHost.Log.Add(text);
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 }

@@ -1,14 +1,14 @@
 // Stands in for the engine's Transform and RectTransform: the parent/children hierarchy with sibling order,
 // Find by path, local and world position/rotation/scale (world = parent's point transform of the local
-// values), LookAt, Rotate, Translate and the point/direction transforms. RectTransform keeps its
-// anchoredPosition in localPosition.x/y and reports a rect of sizeDelta around its pivot.
+// values), LookAt, Rotate and the point/direction transforms. RectTransform keeps its
+// anchoredPosition in localPosition.x/y and reports a rect of sizeDelta around its centre.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { World = 0 }
 
     public class Transform : Component, IEnumerable
     {
@@ -88,20 +88,7 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
-
         public int GetSiblingIndex() { return parentField != null ? parentField.children.IndexOf(this) : RootSiblings().IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField == null) return;
-            parentField.children.Remove(this);
-            parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         List<Transform> RootSiblings()
         {
@@ -109,17 +96,6 @@ namespace UnityEngine
             foreach (GameObject g in EngineHost.objects)
                 if (g.transform.parentField == null && g.sceneRecord == gameObject.sceneRecord) list.Add(g.transform);
             return list;
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentField) if (t == p) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
         }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -148,16 +124,12 @@ namespace UnityEngine
             set { localRot = parentField != null ? Quaternion.Inverse(parentField.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return parentField != null ? Vector3.Scale(parentField.lossyScale, localScl) : localScl; }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -166,8 +138,6 @@ namespace UnityEngine
             Vector3 v = localPos + localRot * Vector3.Scale(localScl, p);
             return parentField != null ? parentField.TransformPoint(v) : v;
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -178,70 +148,30 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
         public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         // --- movement ---------------------------------------------------------------------------
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target) { LookAt(target.position); }
 
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
+            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRot = localRot * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
+        // Only world-space turns are asked for.
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRot = localRot * q;
-            else rotation = q * rotation;
+            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
         public Vector2 anchoredPosition
@@ -250,20 +180,6 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
-        }
-
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y);
-            else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
+        public Rect rect { get { return new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y); } }
     }
 }

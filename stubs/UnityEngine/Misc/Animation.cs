@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2 }
 
     public class AnimationState
     {
@@ -102,7 +102,7 @@ namespace UnityEngine
                 float from = s.time;
                 s.time += Time.deltaTime * s.speed;
                 WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-                bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
+                bool loops = mode == WrapMode.Loop;
                 foreach (AnimationEvent e in s.clip.events.ToArray())
                 {
                     // the first pass of the event's time at or after from (later loops only when the state loops)
@@ -110,7 +110,7 @@ namespace UnityEngine
                     if ((loops || loop == 0f) && e.time + loop * s.length < s.time)
                         gameObject.SendMessage(e.functionName);
                 }
-                if (mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever && s.time >= s.length)
+                if (!loops && s.time >= s.length)
                     Stop(s);
             }
         }

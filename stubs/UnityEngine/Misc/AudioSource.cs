@@ -2,7 +2,7 @@
 // playing for its length in unscaled time, or until stopped when it loops; never while the source is off.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
 
     public class AudioSource : Behaviour
     {
@@ -11,7 +11,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public float pitch = 1f;
         public float time;
         public float maxDistance = 500f;
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
@@ -34,7 +33,7 @@ namespace UnityEngine
         {
             if (!playing)
                 return;
-            time += Time.unscaledDeltaTime * System.Math.Abs(pitch);
+            time += Time.unscaledDeltaTime;
             if (time >= clip.length)
             {
                 if (loop)

@@ -40,7 +40,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
     }
 }
