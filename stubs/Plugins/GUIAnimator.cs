@@ -1,6 +1,6 @@
 // Stands in for the GUI animator plug-in (GAui, GSui, GUIAnimSystem), written from the game's calls. Nothing is
 // drawn, so a move is a state change: a move in activates the object at once and marks it shown; a move out marks it
-// hidden, lets the out-animation run (moveOutTime, scaled seconds), sends the optional move-out callback and then
+// hidden, lets the out-animation run (half a second, scaled), sends the optional move-out callback and then
 // deactivates the object; a move in sends the optional move-in callback at once. eGUIMove.Children moves only the
 // GAui elements below the object (the object itself stays active), SelfAndChildren both; a move in cancels a pending
 // move out.
@@ -17,21 +17,17 @@ public class GUIAnimSystem
 
     public bool m_AutoAnimation = true;
 
+    // The game always moves recursively: every GAui element at or below trans.
     public void MoveIn(Transform trans, bool isRecursive)
     {
-        foreach (GAui element in Elements(trans, isRecursive))
+        foreach (GAui element in trans.GetComponentsInChildren<GAui>(true))
             element.MoveIn();
     }
 
     public void MoveOut(Transform trans, bool isRecursive)
     {
-        foreach (GAui element in Elements(trans, isRecursive))
+        foreach (GAui element in trans.GetComponentsInChildren<GAui>(true))
             element.MoveOut();
-    }
-
-    static GAui[] Elements(Transform trans, bool isRecursive)
-    {
-        return isRecursive ? trans.GetComponentsInChildren<GAui>(true) : trans.GetComponents<GAui>();
     }
 }
 
@@ -44,7 +40,7 @@ public class GAui : MonoBehaviour
 {
     // Shown since the last move in, hidden since the last move out.
     public bool isShown;
-    public float moveOutTime = 0.5f;
+    const float moveOutTime = 0.5f;
     // Sent (with this object's name) when a move out is over, to the target or to this object.
     public string moveOutCallback;
     public GameObject moveOutCallbackTarget;

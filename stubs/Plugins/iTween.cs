@@ -79,7 +79,7 @@ public class iTween : MonoBehaviour
         object loop = args["looptype"];
         tween.loopType = loop == null ? LoopType.none : loop is LoopType ? (LoopType)loop : (LoopType)Enum.Parse(typeof(LoopType), loop.ToString(), true);
         tween.onComplete = args["oncomplete"] as string;
-        tween.onCompleteTarget = args["oncompletetarget"] as GameObject ?? target;
+        tween.onCompleteTarget = args["oncompletetarget"] as GameObject;
     }
 
     static float Number(Hashtable args, string key, float fallback)

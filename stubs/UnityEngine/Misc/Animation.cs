@@ -81,12 +81,6 @@ namespace UnityEngine
 
         public void CrossFade(string animation, float fadeLength = 0.3f) { Play(animation); }
 
-        public void Stop()
-        {
-            foreach (AnimationState s in states)
-                Stop(s);
-        }
-
         static void Stop(AnimationState s)
         {
             s.playing = false;

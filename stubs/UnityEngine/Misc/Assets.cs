@@ -1,22 +1,18 @@
 // Stand-in for the engine's art and sound assets: Texture, Texture2D, Sprite, Material, AudioClip and
 // AnimationClip. Nothing is decoded or drawn; placeholders are blank, 16x16 textures, clips last 1 second
-// unless their length is set.
-using System;
-
+// (an animation clip's length may be set).
 namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 16;
-        public virtual int height { get; set; } = 16;
+        public int width { get; set; } = 16;
+        public int height { get; set; } = 16;
     }
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-
         public Texture2D() { }
 
         public Texture2D(int width, int height)
@@ -27,24 +23,10 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
-        // Blank (clear) unless SetPixels filled the texture.
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] block = new Color[Math.Max(0, blockWidth * blockHeight)];
-            if (pixels != null)
-                for (int j = 0; j < blockHeight; j++)
-                    for (int i = 0; i < blockWidth; i++)
-                        if (x + i < width && y + j < height)
-                            block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
-            return block;
-        }
+        // Blank (clear): no image is decoded here, and pixels set are never read back.
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) { return new Color[blockWidth * blockHeight]; }
 
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != width * height)
-                throw new ArgumentException("Array size must be at least width*height");
-            pixels = (Color[])colors.Clone();
-        }
+        public void SetPixels(Color[] colors) { }
 
         // The screen is not drawn here, so reading it gives nothing.
         public void ReadPixels(Rect source, int destX, int destY) { }
@@ -86,8 +68,7 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        // The engine's length is read-only; here the host may set it.
-        public float length { get; set; } = 1f;
+        public float length { get; } = 1f;
     }
 
     public class AnimationClip : Object

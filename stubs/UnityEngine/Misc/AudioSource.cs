@@ -2,7 +2,7 @@
 // playing for its length in unscaled time, or until stopped when it loops; never while the source is off.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
+    public enum AudioRolloffMode { Linear = 1 }
 
     public class AudioSource : Behaviour
     {
@@ -12,8 +12,8 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public float time;
-        public float maxDistance = 500f;
-        public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
+        public float maxDistance;
+        public AudioRolloffMode rolloffMode;
 
         public bool isPlaying { get { return playing && isActiveAndEnabled; } }
 

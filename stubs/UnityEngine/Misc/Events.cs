@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l == call); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())

@@ -13,7 +13,6 @@ namespace UnityEngine.AI
 
         public Vector3 destination
         {
-            get { return target ?? transform.position; }
             set { target = value; }
         }
 

@@ -17,22 +17,16 @@ namespace UnityEngine
                     mat = new Material { name = name + " (Instance)" };
                 return mat;
             }
-            set { mat = value; }
         }
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class ParticleSystem : Component { }

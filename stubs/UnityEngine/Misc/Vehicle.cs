@@ -38,8 +38,5 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-    }
+    public class SphereCollider : Collider { }
 }

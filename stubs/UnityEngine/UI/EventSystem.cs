@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.EventSystems: EventSystem (current, IsPointerOverGameObject, RaycastAll),
-// BaseEventData, PointerEventData and RaycastResult. There is no UI raycaster: the host says which object
-// the pointer is over (EngineHost.PointerTarget); it counts as UI when it has a RectTransform, and then
-// it and its UI parents are what a UI raycast hits.
+// PointerEventData and RaycastResult. There is no UI raycaster: the host says which object the pointer
+// is over (EngineHost.PointerTarget); it counts as UI when it has a RectTransform, and then a UI raycast
+// hits it.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -21,10 +21,7 @@ namespace UnityEngine.EventSystems
                     active = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return active;
             }
-            set { active = value; }
         }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
 
         public bool IsPointerOverGameObject(int pointerId)
         {
@@ -35,27 +32,19 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            if (!IsPointerOverGameObject())
-                return;
-            for (Transform t = EngineHost.PointerTarget.transform; t is RectTransform; t = t.parent)
-                raycastResults.Add(new RaycastResult { gameObject = t.gameObject });
+            if (IsPointerOverGameObject(-1))
+                raycastResults.Add(new RaycastResult());
         }
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public struct RaycastResult
     {
-        public GameObject gameObject;
     }
 }
