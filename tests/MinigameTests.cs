@@ -31,7 +31,7 @@ public class MinigameTests
         GameObject fossil = Scene.Obj("Fossil", null, "Fossil");
         fossil.transform.position = new Vector3(0f, 0f, 1f);
         fossil.With<Collider>();
-        fossil.With<Fossil>(f => { f.dustGo = dust; f._name = "Megalodon"; });
+        fossil.With<Fossil>(f => { f.dustGo = dust; f._name = "Mesosaurus"; });
 
         tools.Clear();
         Tool<PalaTool>(BaseTerrainTool.ToolTypes.Pala);
@@ -56,6 +56,7 @@ public class MinigameTests
     {
         Scene.Fresh(Build);
         events.Clear();
+        SaveProgress.Reset();
         SaveProgress.PlayerSaved = new PlayerNode("Pato", inventory);
         EngineHost.LoadScene("ShovelGame");
         Scene.Step();
@@ -107,6 +108,13 @@ public class MinigameTests
         Assert.False(GameObject.Find("_parts"));
         Assert.Equal(new[] { "rocks", "cleaned", "sprayed" }, events.Distinct());
         Assert.False(tools["Spray"].gameObject.activeSelf);
+        Assert.Equal(new[] { "mesosaurus" }, SaveProgress.PendingNotifications);
+        Scene.NoErrors();
+
+        Scene.Restart(FormationTests.Build);
+        Assert.True(SaveProgress.GetAlbumNode("mesosaurus").Unlocked);
+        FormationTests.Load("FormationMangrullo");
+        Assert.Equal("FORMACIÓN \nCOMPLETA", FormationTests.Find<Text>("FormationCompleted").text);
         Scene.NoErrors();
     }
 

@@ -53,6 +53,7 @@ public class BaseTerrainTool : MonoBehaviour
         _waterParticles = gameObject.transform.Find("_parts");
         _dirtObjects = new List<GameObject>();
         _layerMask = LayerMask.GetMask("FossilsMGLayer");
+        OnFossilSprayed += GameManager.Manager.FossilSprayed;
     }
 
     private void GetDirt()

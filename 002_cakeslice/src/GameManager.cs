@@ -2,7 +2,8 @@
  * The excavation minigame's manager. Fossils names the fossils the formations hide (lower-cased
  * they are album nodes), and IsOneBrushOnly tells the brushes whether the saved player owns just
  * one of the two, so that one brush cleans all the dirt. Manager is the scene's instance, made on
- * first use when the scene has none.
+ * first use when the scene has none. Each tool registers on it as it wakes; once the spray has washed
+ * the bones, the album node of the scene's Fossil unlocks (saved, with its notification).
  */
 using UnityEngine;
 
@@ -46,6 +47,11 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         manager = this;
+    }
+
+    public void FossilSprayed()
+    {
+        SaveProgress.UnlockNodePages(FindObjectOfType<Fossil>().Name.ToLower(), true);
     }
 
     public bool IsOneBrushOnly
