@@ -1,5 +1,5 @@
 // Stands in for the engine's player loop and for the device: the host (a test's scene helper or the example
-// program) drives frames, scenes, taps and keys through this class, as /work/notes/host-api.md describes.
+// program) drives frames, scenes, taps and keys through this class, as the README's stand-in section describes.
 //
 // One frame (Step):
 //   time advances -> the input queued by Tap/Drag/Press/Release becomes this frame's input -> objects whose
