@@ -161,6 +161,11 @@ public class CameraManager : MonoBehaviour
         if (currentState == CameraStates.Normal)
             zoomType = ZoomType.In;
         else
+        {
             zoomType = ZoomType.Out;
+            // The smooth turn starts again from where the camera looks now
+            rotationStart = transform.rotation;
+            rotationPercent = 0;
+        }
     }
 }

@@ -42,5 +42,6 @@ public class SaveImageController : MonoBehaviour
 	tex.Apply();
 
 	SaveImage(tex,  "EUP_"+System.DateTime.Today.ToString());
+	Destroy(tex);
     }
 }
