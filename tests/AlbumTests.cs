@@ -211,10 +211,10 @@ public class AlbumTests
         Assert.False(SaveProgress.UnlockNodePages("sol", true));
 
         Scene.Restart(Build);
+        SaveProgress.UnlockNodePages("jose", true);
         EngineHost.LoadScene("FormationCordobes");
         Scene.Step(3);
-        Assert.Equal("2", Badge);
-        SaveProgress.UnlockNodePages("jose", true);
+        Assert.Equal("3", Badge);
         Assert.Equal(new[] { "sol", "trilobite", "jose" }, SaveProgress.PendingNotifications);
 
         Tap("AlbumButton");

@@ -75,7 +75,9 @@ public class FormationTests
         GameObject player = Character("Player", "Player", 9);
         Walker<PlayerControl>(player, 2f, true).markerPrefab = marker;
         Transform tools = Scene.Obj("Tools", player.transform).transform;
-        Scene.Anim(Scene.Obj("shovel", tools), "shovelAnim_mod").gameObject.With<ToolsParticleManager>();
+        Animation shovel = Scene.Anim(Scene.Obj("shovel", tools), "shovelAnim_mod");
+        shovel["shovelAnim_mod"].clip.AddEvent(new AnimationEvent { functionName = "AddGroundDirt", time = 0.2f });
+        shovel.gameObject.With<ToolsParticleManager>();
         Scene.Anim(Scene.Obj("hammer", tools), "hammeringAnim_mod");
         tools.gameObject.With<PlayerTools>(t => { t.shovel = tools.Find("shovel"); t.hammer = tools.Find("hammer"); });
         return canvas;
@@ -92,11 +94,12 @@ public class FormationTests
         bot.transform.position = new Vector3(-2f, 0f, 0f);
         Walker<BotPlayerControl>(bot, 2.5f, false);
         GameObject dirt = Asset("tierraExcavada");
+        ParticleSystem dirtParticles = Asset("DirtParticles").AddComponent<ParticleSystem>();
         for (int i = 0; i < sites; i++)
         {
             GameObject site = Character("DigSite" + i, "DigSite", 0);
             site.transform.position = new Vector3(2f * i, 0f, 5f);
-            site.With<cuboExcavar>(c => c.tierraExcavada = dirt);
+            site.With<cuboExcavar>(c => { c.tierraExcavada = dirt; c.dirtParticles = dirtParticles; });
         }
 
         Text tool = Scene.Ui("toolNeeded", canvas).With<Text>(t => t.text = scene == "FormationMangrullo" ? "hammer" : "shovel");
@@ -203,6 +206,15 @@ public class FormationTests
         return seen;
     }
 
+    // Counts the loads of that scene from now on.
+    internal static System.Func<int> CountLoads(string scene)
+    {
+        int loads = 0;
+        System.Action<string> build = EngineHost.SceneBuilder;
+        EngineHost.SceneBuilder = s => { if (s == scene) loads++; build(s); };
+        return () => loads;
+    }
+
     internal static void Tap(string name)
     {
         EngineHost.Tap(GameObject.Find(name));
@@ -247,6 +259,12 @@ public class FormationTests
         Scene.Run(1f);
         Assert.True(anim["Walk"].speed == 1.5f && Playing("sfxPasosAgua"));
         Assert.InRange(Vector3.Distance(Vector3.zero, player.transform.position), 3.4f, 3.6f);
+
+        // the bot, far behind, runs all the way without dropping back to idle each frame
+        BotPlayerControl bot = GameObject.Find("BotPlayer").GetComponent<BotPlayerControl>();
+        bot.transform.position = new Vector3(-20f, 0f, 0f);
+        Scene.Run(1f);
+        Assert.True(bot.CurrentState == PlayerControl.WALKING && bot.patoAnim["Walk"].time > 1f);
         Scene.NoErrors();
     }
 
@@ -385,8 +403,10 @@ public class FormationTests
         Assert.False(GameDialogManager.Instance.active);
         Tap("dra_alana");
         Scene.Run(3f);
+        Tap("dra_alana");
+        System.Func<int> maps = CountLoads("WorldMap");
         Tap("yesButton");
-        Assert.Equal("WorldMap", Scene.ActiveScene);
+        Assert.True(Scene.ActiveScene == "WorldMap" && maps() == 1);
         Scene.NoErrors();
     }
 
@@ -445,6 +465,8 @@ public class FormationTests
         Assert.True(GameObject.Find("shovel").GetComponent<Animation>().IsPlaying("shovelAnim_mod"));
         Scene.Run(1f);
         Assert.True(empty.Digged && GameObject.Find("tierraExcavada(Clone)") && !dig.interactable);
+        Scene.Run(0.5f);
+        Assert.True(GameObject.Find("DirtParticles(Clone)"));
         Assert.Equal(PlayerControl.IDLE, player.CurrentState);
 
         cuboExcavar buried = Site(player, true);
@@ -533,8 +555,9 @@ public class FormationTests
         Assert.True(Time.timeScale == 1f && !Find<Image>("Lightbox").enabled && at != player.transform.position);
         Assert.False(Find<Image>("Exit").enabled);
         Tap("PauseButton");
+        System.Func<int> maps = CountLoads("WorldMap");
         Tap("Map");
-        Assert.True(Scene.ActiveScene == "WorldMap" && Time.timeScale == 1f);
+        Assert.True(Scene.ActiveScene == "WorldMap" && Time.timeScale == 1f && maps() == 1);
 
         Load("FormationCordobes");
         Tap("PauseButton");

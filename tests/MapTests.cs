@@ -223,6 +223,15 @@ public class MapTests
             Assert.False(rain.activeSelf || overlay.gameObject.activeSelf);
             Assert.Equal(new Vector3(0, -20, 0), box.transform.position);
         }
+        // a cloudy place touched while the last one's overlay still fades out keeps the overlay shown
+        Location[] cloudy = Enumerable.Range(0, Places.Length).Select(Point).Where(l => expected[l.GetWeatherType].clouds).ToArray();
+        Tap(cloudy[0].gameObject);
+        Scene.Run(3);
+        Tap(GameObject.Find("LocationStatus/btnNo"));
+        Tap(cloudy[1].gameObject);
+        Scene.Run(3);
+        Assert.True(overlay.gameObject.activeSelf && overlay.color.a == 0.3f);
+        Tap(GameObject.Find("LocationStatus/btnNo"));
         Scene.Run(10);
         Scene.NoErrors();
         Assert.Equal(4, seen.Count);

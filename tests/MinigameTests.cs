@@ -145,7 +145,7 @@ public class MinigameTests
         for (int hit = 1; hit <= 8; hit++)
         {
             damage.ReceiveDamage();
-            Assert.True(image.overrideSprite == states[hit] && !damage.IsBroken);
+            Assert.True(image.overrideSprite == states[hit] && !damage.IsBroken && attempts.text == hit + "/9");
         }
         damage.ReceiveDamage();
         Assert.True(damage.IsBroken);

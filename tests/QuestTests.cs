@@ -79,6 +79,7 @@ public class QuestTests
         Assert.Equal(new[] { 1 }, SaveProgress.GetCompletedQuests());
         Assert.True(SaveProgress.QuestSaved.CheckQuestCompleted());
         Assert.True(SaveProgress.IsLocationUnlockedLocked((int)Location.LocationPoints.Colonia));
+        Assert.True(SaveProgress.IsLocationUnlockedLocked((int)Location.LocationPoints.Cordobes));
         Scene.Step();
         PopupPrimary popup = GameObject.FindWithTag("Canvas").GetComponentInChildren<PopupPrimary>();
         Assert.Equal("LA PALA Y EL PICO", popup.transform.Find("Message").GetComponent<Text>().text);
@@ -109,6 +110,7 @@ public class QuestTests
     {
         Scene.Fresh(Build);
         Visit("FormationCordobes");
+        Assert.True(SaveProgress.IsLocationUnlockedLocked((int)Location.LocationPoints.Cordobes));
         Send("lila", "talk", "str_formation_chat_lila");
         // quest 2's start action before quest 1 is complete, then in the wrong scene
         Send("jose", "talk", "str_formation_chat_jose");
@@ -141,6 +143,15 @@ public class QuestTests
         Load("FormationCordobes");
         Scene.Step();
         Assert.Equal(1, Current.id);
+
+        // the next quest asked for during the minigame loads once it is over, and just that one
+        TapThroughDialogs();
+        Load("ShovelGame");
+        ProgressManager.Instance.LoadNextQuest = true;
+        Scene.Step(3);
+        Load("FormationCordobes");
+        Scene.Step();
+        Assert.Equal(2, Current.id);
         Scene.NoErrors();
     }
 

@@ -90,6 +90,11 @@ public class SelectionTests
         Assert.Equal(new Vector3(-2, 2, -3), nachoCard.position);
         Assert.Equal(new Vector3(-2, 1, -6), camera.position);
         Assert.Equal("begin_selected", GameObject.Find("BeginButton").GetComponent<Image>().sprite.name);
+        // a finger dragged after the tap selects nothing again
+        int selections = 0;
+        manager.CharacterSelected += c => selections++;
+        for (int i = 0; i < 5; i++) { EngineHost.Drag(new Vector2(4f, 0f)); Scene.Step(); }
+        Assert.Equal(0, selections);
 
         EngineHost.Tap(GameObject.Find("Pato"));
         Scene.Run(1.5f);

@@ -49,7 +49,9 @@ public class SoundTests
         FXManager.Instance.Play(FXManager.SFX.TAP, false, 0.5f);
         Assert.True(tap.GetComponent<AudioSource>().isPlaying);
         Assert.Single(Sounds, s => s.name == "sfxTap");
-        Scene.Run(1.5f);
+        FXManager.Instance.StopSound(FXManager.SFX.TAP);
+        Scene.Step();
+        Assert.False(tap);
 
         // leaving through the back button: Alana asks, a yes stops the loops and loads the world map
         EngineHost.Tap(GameObject.Find("backButton"));

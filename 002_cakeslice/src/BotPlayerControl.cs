@@ -79,8 +79,8 @@ public class BotPlayerControl : PlayerControl
         base.FixedUpdate();
 
         // A running bot with no point, for example after a collision cleared it, drops back to
-        // Idle and forgets its coroutine.
-        if (pointSelected == Vector3.zero && CurrentState == WALKING)
+        // Idle and forgets its coroutine; while it follows the player, Update sets its state.
+        if (!active && pointSelected == Vector3.zero && CurrentState == WALKING)
         {
             SetState(IDLE);
             moveRoutine = null;
@@ -133,7 +133,7 @@ public class BotPlayerControl : PlayerControl
 
             // The signs push the point toward the side of the player the bot is already on.
             float randomX = diff.x > 0 ? 1 : -1;
-            float randomY = diff.y > 0 ? 1 : -1;
+            float randomY = diff.z > 0 ? 1 : -1;
 
             int layerMask = LayerMask.GetMask("walkable_area");
             // Walkable ground within 2 units straight ahead flips both signs.

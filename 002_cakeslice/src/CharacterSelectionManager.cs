@@ -19,7 +19,7 @@ public class CharacterSelectionManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
+        if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
         {
             Vector2 delta = Input.GetTouch(0).deltaPosition;
             SetCharacterSelected();

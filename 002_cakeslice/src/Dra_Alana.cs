@@ -27,8 +27,8 @@ public class dra_alana : Dialogable
         description = "str_quit_to_world_map";
 
         ProgressManager.Instance.SendAction(new GameAction(name, "talk", description));
-        // The handler is added on each talk and removed only on a yes answer that finds a
-        // SceneLoader.
+        // The handler is added once however often she is talked to; the answer ends it.
+        GameDialogManager.Instance.OnQuestionOver -= OnQuestionAnswered;
         GameDialogManager.Instance.OnQuestionOver += OnQuestionAnswered;
 
         GetComponent<AlanaPatrol>().StopWalking();

@@ -30,6 +30,7 @@ public class FossilDamage : MonoBehaviour {
 	public void ReceiveDamage()
     {
         _currentState++;
+        _damageAttempts.text = _currentState + "/" + FOSSIL_STATES;
 
         if (_currentState < FOSSIL_STATES)
         {//We have an state (> 0 or < 9)

@@ -91,10 +91,11 @@ public abstract class HojaAbs : MonoBehaviour
         int width = Convert.ToInt32(rectT.rect.width);
         int height = Convert.ToInt32(rectT.rect.height);
 
-        Vector2 temp = rectT.transform.localPosition;
+        // The page's lower-left corner on the screen: an overlay canvas's world positions are pixels.
+        Vector2 temp = rectT.transform.position;
 
-        float startX = temp.x;
-        float startY = temp.y;
+        float startX = temp.x + rectT.rect.x;
+        float startY = temp.y + rectT.rect.y;
 
         Texture2D tex = new Texture2D(width, height, TextureFormat.ARGB32, false);
 

@@ -61,6 +61,7 @@ public class MarcadorBtnBehaviour : BtnBehaviourAbstract
 
     public void SetNonSelectedPos(Vector3 vector)
     {
+        nonSelectedPos = vector;
         GoPosition(nonSelectedPos);
     }
 }

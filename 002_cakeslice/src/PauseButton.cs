@@ -53,6 +53,7 @@ public class PauseButton : MonoBehaviour
         else
         {
             _exitButton.transform.localPosition = new Vector2(0, _buttonPositions[2]);
+            _mapButton.onClick.RemoveListener(GoMap);
             _mapButton.onClick.AddListener(GoMap);
             _mapButton.gameObject.SetActive(true);
         }

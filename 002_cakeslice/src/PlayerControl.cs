@@ -281,7 +281,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnFall()
 	{
-		if ((bool)anim["OnFall"])
+		if ((bool)anim["Fall"])
 		{
 			anim.CrossFade("Fall", 0.3f);
 		}
@@ -289,7 +289,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnJump()
 	{
-		if ((bool)anim["OnJump"])
+		if ((bool)anim["Jump"])
 		{
 			anim.CrossFade("Jump", 0.3f);
 		}

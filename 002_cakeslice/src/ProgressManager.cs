@@ -107,14 +107,14 @@ public class ProgressManager : MonoBehaviour
 
 	IEnumerator LoadNextQuestRoutine(){
 
+		loadNextQuest = false;
+
         // The next quest never loads while the ShovelGame scene is active; the coroutine polls
         // once per frame until it changes.
         while (SceneManager.GetActiveScene().name == "ShovelGame")
         {
             yield return new WaitForEndOfFrame();
         }
-
-		loadNextQuest = false;
 
         Quest q = null;
         // With no current quest the chain starts at quest 1; otherwise the old quest is dropped
@@ -203,6 +203,8 @@ public class ProgressManager : MonoBehaviour
     void CheckUnlockLocations() 
     {
         List<int> locationStrings = new List<int>();
+        if (currentQuest == null)
+            return;
         switch(currentQuest.id){
             case 1:
                 locationStrings.Add((int)Location.LocationPoints.Colonia);
@@ -326,7 +328,7 @@ public class ProgressManager : MonoBehaviour
     public void OnQuestFinished(Quest quest)
     {
         // Unsubscribing first keeps a repeated completion event from saving and unlocking again.
-        instance.currentQuest.QuestCompleted -= OnQuestFinished;
+        quest.QuestCompleted -= OnQuestFinished;
 
         //save progress
         SaveProgress.SaveQuest(quest);

@@ -64,6 +64,14 @@ public class QuestProgress : MonoBehaviour
                 Destroy(action.gameObject);
             }
         }
+        if (currentQuest != null)
+            foreach (GameAction action in currentQuest.Milestones[0].actions)
+                action.ActionCompleted -= OnActionCompleted;
+    }
+
+    void OnDestroy()
+    {
+        ClearQuest();
     }
 
     public void SetQuest(Quest q)

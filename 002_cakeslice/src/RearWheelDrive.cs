@@ -92,9 +92,9 @@ public class RearWheelDrive : MonoBehaviour
 
             //Calcula la diferencia entre las posiciones
             Vector3 relativePosition = targetPosition - transform.position;
-            //Calcula la rotacion del carro
-            Quaternion rotation = Quaternion.LookRotation(targetPosition - transform.position, Vector3.up);
             relativePosition.y = 0;
+            //Calcula la rotacion del carro
+            Quaternion rotation = Quaternion.LookRotation(relativePosition, Vector3.up);
 
             //Rota el carro
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, 1 * Time.deltaTime);

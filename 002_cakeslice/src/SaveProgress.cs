@@ -194,7 +194,7 @@ public static class SaveProgress {
     }
 
     public static bool AddNotification (string nameUnlocked) {
-        if (!pendingNotifications.Contains (nameUnlocked)) {
+        if (!PendingNotifications.Contains (nameUnlocked)) {
             pendingNotifications.Add (nameUnlocked);
             PendingNotifications = pendingNotifications;
             return true;
@@ -203,7 +203,7 @@ public static class SaveProgress {
     }
 
     public static bool RemoveNotification (string nameUnlocked) {
-        if (pendingNotifications.Contains (nameUnlocked)) {
+        if (PendingNotifications.Contains (nameUnlocked)) {
             pendingNotifications.Remove (nameUnlocked);
             PendingNotifications = pendingNotifications;
             return true;
@@ -482,7 +482,7 @@ public static class SaveProgress {
     public static void UnlockNextLocation (int nextLocationId) {
 
         if (nextLocationId >= 0) {
-            bool[] list = PlayerPrefsX.GetBoolArray ("unlockedLocations");
+            bool[] list = GetLocationsList ();
             if (list.Length <= 0) {
                 list = new bool[9];
             }
@@ -504,7 +504,7 @@ public static class SaveProgress {
     /// <param name="locationId"></param>
     public static bool IsLocationUnlockedLocked (int locationId) {
         bool isLoc = false;
-        bool[] list = PlayerPrefsX.GetBoolArray ("unlockedLocations");
+        bool[] list = GetLocationsList ();
 
         if (list[locationId])
             isLoc = true;

@@ -71,9 +71,11 @@ public class SoundManager : MonoBehaviour {
     /// </summary>
     public void StopSound(AudioClip clip)
     {
-        if (pool.Count > 0)
+        // A playing sound is out of the pool: the active ones are searched.
+        PooledSound[] playing = FindObjectsOfType<PooledSound>();
+        if (playing.Length > 0)
         {
-            foreach (PooledSound sc in pool)
+            foreach (PooledSound sc in playing)
             {
                 if (sc.name == clip.name)
                 {

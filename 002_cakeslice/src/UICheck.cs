@@ -12,9 +12,8 @@ public class UICheck
     {
         if (IsPointerOverUIObject())
         {
-            // This only checks whether an object named WeatherBackground exists in the scene, not
-            // whether it is under the pointer.
-            if (GameObject.Find("WeatherBackground"))
+            // The weather text holder under the pointer does not block.
+            if (IsPointerOverUIObject("WeatherBackground"))
             {
                 return false;//if pointer over weather txt holder, do not block button
             }
@@ -37,12 +36,12 @@ public class UICheck
         return false;
     }
 
-    private static bool IsPointerOverUIObject()
+    private static bool IsPointerOverUIObject(string name = null)
     {
         PointerEventData current = new PointerEventData(EventSystem.current);
         current.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         List<RaycastResult> list = new List<RaycastResult>();
         EventSystem.current.RaycastAll(current, list);
-        return list.Count > 0;
+        return list.Count > 0 && (name == null || list[0].gameObject.name == name);
     }
 }

@@ -58,6 +58,8 @@ public class WeatherManager : MonoBehaviour {
     }
     void ShowClouds(bool show, Location location)
     {
+        // A fade still running would undo this one.
+        StopAllCoroutines();
         StartCoroutine(Fade(show));
     }
 

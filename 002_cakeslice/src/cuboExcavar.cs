@@ -94,7 +94,9 @@ public class cuboExcavar : MonoBehaviour {
         // One second after appearing, the mound doubles from 0.3 to 0.6 scale while particles
         // spawn 0.5 above the cell.
         yield return new WaitForSeconds(1.0f);
-        stepDirt.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+        // A cell dug meanwhile has its full mound already.
+        if (stepDirt)
+            stepDirt.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
         Instantiate(dirtParticles,particlesPos, transform.rotation);
     }
 }

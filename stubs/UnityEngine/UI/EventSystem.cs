@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems
         {
             raycastResults.Clear();
             if (IsPointerOverGameObject(-1))
-                raycastResults.Add(new RaycastResult());
+                raycastResults.Add(new RaycastResult { gameObject = EngineHost.PointerTarget });
         }
     }
 
@@ -46,5 +46,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
+        public GameObject gameObject;
     }
 }
