@@ -483,9 +483,6 @@ public static class SaveProgress {
 
         if (nextLocationId >= 0) {
             bool[] list = GetLocationsList ();
-            if (list.Length <= 0) {
-                list = new bool[9];
-            }
             list[nextLocationId] = true;
             PlayerPrefsX.SetBoolArray ("unlockedLocations", list);
         }

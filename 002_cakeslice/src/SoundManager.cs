@@ -72,15 +72,11 @@ public class SoundManager : MonoBehaviour {
     public void StopSound(AudioClip clip)
     {
         // A playing sound is out of the pool: the active ones are searched.
-        PooledSound[] playing = FindObjectsOfType<PooledSound>();
-        if (playing.Length > 0)
+        foreach (PooledSound sc in FindObjectsOfType<PooledSound>())
         {
-            foreach (PooledSound sc in playing)
+            if (sc.name == clip.name)
             {
-                if (sc.name == clip.name)
-                {
-                    sc.StopSound();
-                }
+                sc.StopSound();
             }
         }
     }
