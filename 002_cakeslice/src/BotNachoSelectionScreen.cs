@@ -12,9 +12,9 @@ public class BotNachoSelectionScreen : PlayerControl {
     }
 	protected override void FixedUpdate ()
     {
-		if (CurrentState != 2)
+		if (CurrentState != DIGGING)
         {
-            SetState(2);
+            SetState(DIGGING);
         }
 	}
 
@@ -24,7 +24,7 @@ public class BotNachoSelectionScreen : PlayerControl {
 
         yield return WaitForAnimation(anim, "Digging");
 
-        SetState(5);
+        SetState(IDLE);
     }
 
     protected override void OnDig()

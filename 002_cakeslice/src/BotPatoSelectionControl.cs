@@ -8,9 +8,9 @@ public class BotPatoSelectionControl : PlayerControl {
     }
     protected override void FixedUpdate()
     {
-        if (CurrentState != 3)
+        if (CurrentState != HAMMERING)
         {
-            SetState(3);
+            SetState(HAMMERING);
         }
     }
 
@@ -20,7 +20,7 @@ public class BotPatoSelectionControl : PlayerControl {
 
         yield return WaitForAnimation(anim, "Hammering");
 
-        SetState(1);
+        SetState(FREE);
     }
 
     protected override void OnHammer()

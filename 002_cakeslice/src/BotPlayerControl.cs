@@ -132,21 +132,21 @@ public class BotPlayerControl : PlayerControl
             Vector3 diff = transform.position - thePlayer.transform.position;
 
             // The signs push the point toward the side of the player the bot is already on.
-            float randomX = diff.x > 0 ? 1 : -1;
-            float randomY = diff.z > 0 ? 1 : -1;
+            float signX = diff.x > 0 ? 1 : -1;
+            float signY = diff.z > 0 ? 1 : -1;
 
             int layerMask = LayerMask.GetMask("walkable_area");
             // Walkable ground within 2 units straight ahead flips both signs.
             if (Physics.Raycast(transform.position, transform.forward, 2f, layerMask))
             {
-                randomX *= -1;
-                randomY *= -1;
+                signX *= -1;
+                signY *= -1;
             }
 
             // Example: player at screen (500, 300) with signs +1 and -1 gives x in 600 to 700 and
             // y in 100 to 200.
-            float x = Camera.main.WorldToScreenPoint(thePlayer.transform.position).x + Random.Range(playerMinDistanceRadius * randomX, playerMaxDistanceRadius * randomX);
-            float y = Camera.main.WorldToScreenPoint(thePlayer.transform.position).y + Random.Range(playerMinDistanceRadius * randomY, playerMaxDistanceRadius * randomY);
+            float x = Camera.main.WorldToScreenPoint(thePlayer.transform.position).x + Random.Range(playerMinDistanceRadius * signX, playerMaxDistanceRadius * signX);
+            float y = Camera.main.WorldToScreenPoint(thePlayer.transform.position).y + Random.Range(playerMinDistanceRadius * signY, playerMaxDistanceRadius * signY);
             Vector2 randomPoint = new Vector2(x, y);
 
             Ray ray = Camera.main.ScreenPointToRay(randomPoint);

@@ -62,7 +62,7 @@ public class PlayerControl : MonoBehaviour
 
 	private List<GameObject> inCollider = new List<GameObject>();
 
-	protected int currentState = 1;
+	protected int currentState = FREE;
 
 	private Dictionary<string, string> inventory = new Dictionary<string, string>();
 
@@ -107,14 +107,13 @@ public class PlayerControl : MonoBehaviour
 		player = SaveProgress.PlayerSaved;
 		if (player != null)
 		{
-			string[] inventory = player.inventory;
-			foreach (string text in inventory)
+			foreach (string item in player.inventory)
 			{
-				if (text != string.Empty)
+				if (item != string.Empty)
 				{
-					this.inventory.Add(text, text);
+					inventory.Add(item, item);
 				}
-				UnityEngine.Debug.Log("item que tengo:" + text);
+				Debug.Log("item que tengo:" + item);
 			}
 		}
 		motor = GetComponent<CharacterMotor>();
@@ -124,17 +123,17 @@ public class PlayerControl : MonoBehaviour
 	protected virtual void Start()
 	{
 		camera = GameObject.Find("Main Camera").GetComponent<Camera_in_formation>();
-		marker = UnityEngine.Object.Instantiate(markerPrefab);
+		marker = Instantiate(markerPrefab);
 		marker.gameObject.transform.position = pointSelected;
 		marker.layer = 9;
-		marker.SetActive(value: false);
+		marker.SetActive(false);
 		SetAvatarSelected();
-		GameObject gameObject = GameObject.Find("toolNeeded");
-		if ((bool)gameObject)
+		GameObject toolNeededObject = GameObject.Find("toolNeeded");
+		if (toolNeededObject)
 		{
-			_toolNeeded = gameObject.transform.GetComponent<Text>();
+			_toolNeeded = toolNeededObject.transform.GetComponent<Text>();
 		}
-		SetState(5);
+		SetState(IDLE);
 		SetNoPointSelected();
 	}
 
@@ -144,7 +143,7 @@ public class PlayerControl : MonoBehaviour
 		{
 			return;
 		}
-		if ((currentState == 5 || currentState == 6) && !UICheck.IsTouchingUI())
+		if ((currentState == IDLE || currentState == WALKING) && !UICheck.IsTouchingUI())
 		{
 			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 			{
@@ -168,37 +167,37 @@ public class PlayerControl : MonoBehaviour
 				currentWalkSound = walkSoundScene;
 			}
 		}
-		if ((bool)agent)
+		if (agent)
 		{
 			if (agent.remainingDistance <= agent.stoppingDistance)
 			{
-				if (currentState == 2 || currentState == 3)
+				if (currentState == DIGGING || currentState == HAMMERING)
 				{
 					return;
 				}
-				if (currentState == 0)
+				if (currentState == GO_DIG)
 				{
-					MonoBehaviour.print("llegó");
+					print("llegó");
 					if (_toolNeeded.text == "shovel")
 					{
-						SetState(2);
+						SetState(DIGGING);
 					}
 					else
 					{
-						SetState(3);
+						SetState(HAMMERING);
 					}
 				}
-				else if (currentState != 5)
+				else if (currentState != IDLE)
 				{
-					SetState(5);
+					SetState(IDLE);
 				}
-				marker.gameObject.SetActive(value: false);
+				marker.gameObject.SetActive(false);
 				marker.layer = 8;
 				isWalking = false;
 			}
-			else if (currentState != 6 && currentState != 0)
+			else if (currentState != WALKING && currentState != GO_DIG)
 			{
-				SetState(6);
+				SetState(WALKING);
 			}
 		}
 	}
@@ -234,7 +233,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (other.tag == "FollowBottom")
 		{
-			camera.SetState(2);
+			camera.SetState(Camera_in_formation.FOLLOW_X);
 		}
 		else if (other.tag == "DigSite")
 		{
@@ -271,7 +270,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (other.tag == "FollowBottom")
 		{
-			camera.SetState(0);
+			camera.SetState(Camera_in_formation.FOLLOW_FREE);
 		}
 		else if (other.tag == "DigSite")
 		{
@@ -281,7 +280,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnFall()
 	{
-		if ((bool)anim["Fall"])
+		if (anim["Fall"])
 		{
 			anim.CrossFade("Fall", 0.3f);
 		}
@@ -289,7 +288,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnJump()
 	{
-		if ((bool)anim["Jump"])
+		if (anim["Jump"])
 		{
 			anim.CrossFade("Jump", 0.3f);
 		}
@@ -297,7 +296,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnLand()
 	{
-		if ((bool)anim["Idle"])
+		if (anim["Idle"])
 		{
 			anim.CrossFade("Idle", 0f);
 			anim["Idle"].speed = 2f;
@@ -306,7 +305,7 @@ public class PlayerControl : MonoBehaviour
 
 	protected virtual void OnVictory()
 	{
-		if ((bool)anim["Victory"])
+		if (anim["Victory"])
 		{
 			motor.NotAnim = false;
 			anim.CrossFade("Victory", 0.5f);
@@ -317,7 +316,7 @@ public class PlayerControl : MonoBehaviour
 
 	private void OnRun()
 	{
-		if ((bool)anim["Walk"])
+		if (anim["Walk"])
 		{
 			anim.CrossFade("Walk", 0.2f);
 			anim["Walk"].speed = currentWalkSpeed;
@@ -326,24 +325,24 @@ public class PlayerControl : MonoBehaviour
 
 	protected virtual void OnDig()
 	{
-		if ((bool)anim["Digging"])
+		if (anim["Digging"])
 		{
 			motor.NotAnim = false;
 			anim.CrossFade("Digging", 0f);
 			anim["Digging"].speed = 1.5f;
-			UnityEngine.Debug.Log("OnDig");
-			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", doAnim: true);
+			Debug.Log("OnDig");
+			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", true);
 		}
 	}
 
 	protected virtual void OnHammer()
 	{
-		if ((bool)anim["Hammering"])
+		if (anim["Hammering"])
 		{
 			motor.NotAnim = false;
 			anim.CrossFade("Hammering", 0f);
 			anim["Hammering"].speed = 1.5f;
-			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", doAnim: true);
+			GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", true);
 		}
 	}
 
@@ -353,25 +352,25 @@ public class PlayerControl : MonoBehaviour
 		{
 			return;
 		}
-		marker.SetActive(value: false);
+		marker.SetActive(false);
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		RaycastHit hitInfo = default(RaycastHit);
-		int mask = LayerMask.GetMask("NPC");
-		if (Physics.Raycast(ray, out hitInfo, 100f, mask) && hitInfo.transform.tag == "NPC")
+		RaycastHit hitInfo;
+		int npcMask = LayerMask.GetMask("NPC");
+		if (Physics.Raycast(ray, out hitInfo, 100f, npcMask) && hitInfo.transform.tag == "NPC")
 		{
 			TouchedNPC(hitInfo);
 			StopWalking();
 			return;
 		}
-		int mask2 = LayerMask.GetMask("PickupItem");
-		if (Physics.Raycast(ray, out hitInfo, 100f, mask2) && hitInfo.transform.tag == "PickupItem")
+		int pickupItemMask = LayerMask.GetMask("PickupItem");
+		if (Physics.Raycast(ray, out hitInfo, 100f, pickupItemMask) && hitInfo.transform.tag == "PickupItem")
 		{
 			TakenItem(hitInfo);
 			StopWalking();
 			return;
 		}
-		int mask3 = LayerMask.GetMask("Player");
-		if (Physics.Raycast(ray, out hitInfo, 100f, mask3) && hitInfo.transform.tag == "BotPlayer")
+		int playerMask = LayerMask.GetMask("Player");
+		if (Physics.Raycast(ray, out hitInfo, 100f, playerMask) && hitInfo.transform.tag == "BotPlayer")
 		{
 			if (BotTouched != null)
 			{
@@ -379,14 +378,14 @@ public class PlayerControl : MonoBehaviour
 			}
 			return;
 		}
-		int mask4 = LayerMask.GetMask("walkable_area");
-		if (Physics.Raycast(ray, out hitInfo, 100f, mask4) && hitInfo.transform.tag == correctTag)
+		int walkableMask = LayerMask.GetMask("walkable_area");
+		if (Physics.Raycast(ray, out hitInfo, 100f, walkableMask) && hitInfo.transform.tag == correctTag)
 		{
 			isWalking = true;
 			gotoNPC = false;
 			pointSelected = hitInfo.point;
 			SetAgentDestination(pointSelected);
-			SetState(6);
+			SetState(WALKING);
 			marker.gameObject.transform.position = new Vector3(pointSelected.x, pointSelected.y + 0.4f, pointSelected.z);
 		}
 	}
@@ -396,12 +395,12 @@ public class PlayerControl : MonoBehaviour
 		npcNameTouched = hit.transform.name;
 		SetNoPointSelected();
 		OnNPCReached(npcNameTouched);
-		if ((bool)hit.transform.GetComponent<SebaControl>())
+		if (hit.transform.GetComponent<SebaControl>())
 		{
 			hit.transform.GetComponent<SebaControl>().SetNoPointSelected();
 		}
-		hit.transform.LookAt(new Vector3(base.transform.position.x, hit.transform.position.y, base.transform.position.z));
-		base.transform.LookAt(new Vector3(hit.transform.position.x, base.transform.position.y, hit.transform.position.z));
+		hit.transform.LookAt(new Vector3(transform.position.x, hit.transform.position.y, transform.position.z));
+		transform.LookAt(new Vector3(hit.transform.position.x, transform.position.y, hit.transform.position.z));
 	}
 
 	protected virtual void TakenItem(RaycastHit hit)
@@ -414,25 +413,24 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (PlayerTakenItem != null)
 		{
-			UnityEngine.Debug.Log("item taken" + item);
+			Debug.Log("item taken" + item);
 			PlayerTakenItem(item);
 		}
 	}
 
 	public void GiveItem(PickupItem pickedup)
 	{
-		bool flag = false;
-		string[] itemsGained = pickedup.ItemsGained;
-		foreach (string text in itemsGained)
+		bool added = false;
+		foreach (string item in pickedup.ItemsGained)
 		{
-			if (!inventory.ContainsKey(text))
+			if (!inventory.ContainsKey(item))
 			{
-				inventory.Add(text, text);
-				flag = true;
-				SaveProgress.UnlockNodePages(text, true);
+				inventory.Add(item, item);
+				added = true;
+				SaveProgress.UnlockNodePages(item, true);
 			}
 		}
-		if (flag)
+		if (added)
 		{
 			UpdateInventoryOnDisk();
 		}
@@ -440,14 +438,14 @@ public class PlayerControl : MonoBehaviour
 
 	public void GiveItem(string item)
 	{
-		bool flag = false;
+		bool added = false;
 		if (!inventory.ContainsKey(item))
 		{
 			inventory.Add(item, item);
-			flag = true;
+			added = true;
 			SaveProgress.UnlockNodePages(item, true);
 		}
-		if (flag)
+		if (added)
 		{
 			UpdateInventoryOnDisk();
 		}
@@ -455,14 +453,14 @@ public class PlayerControl : MonoBehaviour
 
 	private void UpdateInventoryOnDisk()
 	{
-		string[] array = new string[inventory.Count];
-		int num = 0;
+		string[] items = new string[inventory.Count];
+		int index = 0;
 		foreach (string key in inventory.Keys)
 		{
-			array[num] = inventory[key];
-			num++;
+			items[index] = inventory[key];
+			index++;
 		}
-		player.inventory = array;
+		player.inventory = items;
 		SaveProgress.PlayerSaved = player;
 	}
 
@@ -477,10 +475,10 @@ public class PlayerControl : MonoBehaviour
 
 	protected virtual void SetNoPointSelected()
 	{
-		SetState(5);
-		if ((bool)marker)
+		SetState(IDLE);
+		if (marker)
 		{
-			marker.gameObject.SetActive(value: false);
+			marker.gameObject.SetActive(false);
 			marker.layer = 8;
 		}
 		isWalking = false;
@@ -497,21 +495,21 @@ public class PlayerControl : MonoBehaviour
 
 	public GameObject GetNearesDigSite()
 	{
-		GameObject result = null;
-		float num = 2.14748365E+09f;
+		GameObject nearestSite = null;
+		float nearestDistance = int.MaxValue;
 		foreach (GameObject item in inCollider)
 		{
 			if (!item.GetComponent<cuboExcavar>().Digged)
 			{
-				float num2 = Vector3.Distance(item.transform.position, this.transform.position);
-				if (num2 <= num)
+				float distance = Vector3.Distance(item.transform.position, transform.position);
+				if (distance <= nearestDistance)
 				{
-					num = num2;
-					result = item;
+					nearestDistance = distance;
+					nearestSite = item;
 				}
 			}
 		}
-		return result;
+		return nearestSite;
 	}
 
 	public virtual void SetState(int newState)
@@ -519,48 +517,48 @@ public class PlayerControl : MonoBehaviour
 		currentState = newState;
 		switch (currentState)
 		{
-		case 0:
+		case GO_DIG:
 			digSelected = GetNearesDigSite();
-			if ((bool)digSelected)
+			if (digSelected)
 			{
 				pointSelected = digSelected.transform.position;
 			}
-			if ((bool)marker)
+			if (marker)
 			{
 				marker.gameObject.transform.position = pointSelected;
 			}
 			SetAgentDestination(pointSelected);
 			OnRun();
 			break;
-		case 2:
-			if ((bool)agent)
+		case DIGGING:
+			if (agent)
 			{
-				agent.destination = base.transform.position;
+				agent.destination = transform.position;
 			}
 			OnDig();
 			StartCoroutine(DigCoroutine());
 			break;
-		case 5:
+		case IDLE:
 			motor.NotAnim = true;
 			OnDisableAnims();
-			if ((bool)anim["Idle"])
+			if (anim["Idle"])
 			{
 				anim.CrossFade("Idle", 0.8f);
 				anim["Idle"].speed = 2f;
 			}
 			break;
-		case 3:
-			if ((bool)agent)
+		case HAMMERING:
+			if (agent)
 			{
-				agent.destination = base.transform.position;
+				agent.destination = transform.position;
 			}
 			OnHammer();
 			StartCoroutine(HammerCoroutine());
 			break;
-		case 6:
-			if ((bool)marker)
+		case WALKING:
+			if (marker)
 			{
-				marker.SetActive(value: true);
+				marker.SetActive(true);
 			}
 			OnRun();
 			break;
@@ -569,15 +567,15 @@ public class PlayerControl : MonoBehaviour
 
 	protected virtual void OnDisableAnims()
 	{
-		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", doAnim: false);
-		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", doAnim: false);
+		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Digging", false);
+		GameObject.Find("Tools").GetComponent<PlayerTools>().ManageToolAnimation("Hammering", false);
 	}
 
 	protected virtual IEnumerator HammerCoroutine()
 	{
 		cuboExcavar placeToDig = digSelected.GetComponent<cuboExcavar>();
 		yield return WaitForAnimation(anim, "Hammering");
-		SetState(5);
+		SetState(IDLE);
 		DigResult(placeToDig);
 	}
 
@@ -597,15 +595,15 @@ public class PlayerControl : MonoBehaviour
 			digSelected = null;
 			if (placeToDig.HasFossil)
 			{
-				UnityEngine.Debug.Log("tiene");
+				Debug.Log("tiene");
 				GameDialogManager.Instance.OnDialogOver += OnDialogOver;
 				GameDialogManager.Instance.ShowDialog("str_fm_found_bones", true);
 				StartCoroutine(VictoryCoroutine());
 			}
 			else
 			{
-				SetState(5);
-				UnityEngine.Debug.Log("no tiene");
+				SetState(IDLE);
+				Debug.Log("no tiene");
 			}
 		}
 	}
@@ -614,7 +612,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		OnVictory();
 		yield return WaitForAnimation(anim, "Victory");
-		SetState(5);
+		SetState(IDLE);
 	}
 
 	protected virtual IEnumerator WaitForAnimation(Animation animation, string animName)
@@ -623,14 +621,14 @@ public class PlayerControl : MonoBehaviour
 		{
 			yield return null;
 		}
-		while (animation.isPlaying && (bool)animation.GetClip(animName));
+		while (animation.isPlaying && animation.GetClip(animName));
 	}
 
 	public void Dig()
 	{
-		if ((bool)GetNearesDigSite())
+		if (GetNearesDigSite())
 		{
-			SetState(0);
+			SetState(GO_DIG);
 		}
 		else
 		{
@@ -649,26 +647,26 @@ public class PlayerControl : MonoBehaviour
 
 	protected virtual void SetAvatarSelected()
 	{
-		if (!(SaveProgress.PlayerSaved != null))
+		if (SaveProgress.PlayerSaved == null)
 		{
 			return;
 		}
-		GameObject gameObject;
-		GameObject gameObject2;
+		GameObject shownAvatar;
+		GameObject hiddenAvatar;
 		if (SaveProgress.PlayerSaved.Name == SaveProgress.Player.Pato.ToString())
 		{
-			gameObject = base.transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
-			gameObject2 = base.transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+			shownAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+			hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
 			anim = patoAnim;
 		}
 		else
 		{
-			gameObject = base.transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
-			gameObject2 = base.transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+			shownAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+			hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
 			anim = nachoAnim;
 		}
-		gameObject.SetActive(value: true);
-		gameObject2.SetActive(value: false);
+		shownAvatar.SetActive(true);
+		hiddenAvatar.SetActive(false);
 		OnPlayerAvatarChanged();
 	}
 
@@ -692,7 +690,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		motor.MaxForwardSpeedMovement = 1.5f;
 		currentWalkSpeed = 1.5f;
-		if ((bool)agent)
+		if (agent)
 		{
 			agent.speed = currentWalkSpeed;
 		}
@@ -702,7 +700,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		motor.MaxForwardSpeedMovement = 2f;
 		currentWalkSpeed = 2f;
-		if ((bool)agent)
+		if (agent)
 		{
 			agent.speed = currentWalkSpeed;
 		}
@@ -801,9 +799,9 @@ public class PlayerControl : MonoBehaviour
 	public void StopWalking()
 	{
 		SetNoPointSelected();
-		if ((bool)agent)
+		if (agent)
 		{
-			agent.destination = base.transform.position;
+			agent.destination = transform.position;
 		}
 	}
 
