@@ -24,8 +24,8 @@ public class bigbrushPickup : PickupItem
         if (ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("paleontologo", "talk", string.Empty)))
         {
             SendAction();
-            player.GiveItem((PickupItem)this);
-            transform.gameObject.SetActive(false);
+            player.GiveItem(this);
+            gameObject.SetActive(false);
             description = "str_formation_chat_"+name.ToLower();
             ProgressManager.Instance.SendAction(new GameAction(name, "talk", description));
         }

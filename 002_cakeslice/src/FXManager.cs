@@ -45,7 +45,7 @@ public class FXManager : SoundManager {
 		get {
 
 			if (instance == null) {
-				GameObject sfm = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Managers/FXManager")) as GameObject;
+				GameObject sfm = (GameObject)Instantiate(Resources.Load("Prefabs/Managers/FXManager"));
 				instance = sfm.GetComponent<FXManager>();
 				instance.name = "FXManager";
 				DontDestroyOnLoad(sfm);

@@ -30,7 +30,7 @@ public class Fossil : MonoBehaviour
         for (int i = 0; i < dustQuantity; i++)
         {
             RaycastHit hit = GetPointOnMesh();
-            GameObject go = (GameObject)Instantiate(dustGo[Random.Range(0, 2)], hit.point, Random.rotation);
+            GameObject go = Instantiate(dustGo[Random.Range(0, 2)], hit.point, Random.rotation);
             go.transform.localScale = new Vector3(Random.Range(0.05f, 0.2f), Random.Range(0.05f, 0.2f), Random.Range(0.05f, 0.2f));
             go.tag = "Dirt";
             go.transform.parent = transform;

@@ -20,8 +20,8 @@ public class hammerPickup : PickupItem
             if(ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("jose", "talk", string.Empty)))
             { 
                 SendAction();
-                player.GiveItem((PickupItem)this);
-                transform.gameObject.SetActive(false);
+                player.GiveItem(this);
+                gameObject.SetActive(false);
                 description = "str_formation_chat_" + this.name.ToLower();
                 ProgressManager.Instance.SendAction(new GameAction(this.name, "talk", description));
             }

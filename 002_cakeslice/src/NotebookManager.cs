@@ -118,7 +118,7 @@ public class NotebookManager : MonoBehaviour
         if (isShown)
         {
             libretaBookController.UpdateSprites();
-            string nodeName = SaveProgress.PendingNotifications.Count > 0 ? SaveProgress.PendingNotifications[SaveProgress.PendingNotifications.Count - 1] : (string)string.Empty;
+            string nodeName = SaveProgress.PendingNotifications.Count > 0 ? SaveProgress.PendingNotifications[SaveProgress.PendingNotifications.Count - 1] : string.Empty;
             libretaBookController.LocateAndShowPages(nodeName);
             SaveProgress.RemoveNotification(nodeName);
             GameDialogManager.Instance.dialogContainer = album.transform.Find("Canvas").transform.Find("GameDialog").transform;

@@ -4,8 +4,8 @@ public class PlayerMarker : MonoBehaviour
 {
 	private void Start()
 	{
-		iTween.MoveBy(base.gameObject, iTween.Hash("z", 0.5f, "easeType", "easeInOutQuad", "loopType", "pingPong", "delay", 0f));
-		iTween.RotateBy(base.gameObject, iTween.Hash("z", 20f, "time", 3f, "speed", 50f, "easetype", "linear", "looptype", iTween.LoopType.loop));
+		iTween.MoveBy(gameObject, iTween.Hash("z", 0.5f, "easeType", "easeInOutQuad", "loopType", "pingPong", "delay", 0f));
+		iTween.RotateBy(gameObject, iTween.Hash("z", 20f, "time", 3f, "speed", 50f, "easetype", "linear", "looptype", iTween.LoopType.loop));
 	}
 
 	private void Update()

@@ -31,7 +31,7 @@ public class ScrollWeather : MonoBehaviour
 				rectTransform = text.GetComponent<RectTransform>();
 				
 				//Create a clone of this text to scroll together forever
-				cloneText = Instantiate(text) as Text;
+				cloneText = Instantiate(text);
 				RectTransform cloneRectTransform = cloneText.GetComponent<RectTransform>();
 				// Parenting the clone to the original makes it follow every position change the
 				// routine makes.

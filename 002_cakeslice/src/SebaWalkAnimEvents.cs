@@ -4,7 +4,7 @@ public class SebaWalkAnimEvents : WalkAnimEvents
 {
 	protected virtual void Start()
 	{
-		playerControl = base.transform.GetComponent<SebaControl>();
+		playerControl = transform.GetComponent<SebaControl>();
 	}
 
 	public override void WalkNoise()

@@ -21,8 +21,8 @@ public class ShovelPickaxePickup : PickupItem
             if (ProgressManager.Instance.CurrentQuest.IsActionCompleted(new GameAction("lila", "talk", string.Empty)))
             {
                 SendAction();
-                player.GiveItem((PickupItem)this);
-                transform.gameObject.SetActive(false);
+                player.GiveItem(this);
+                gameObject.SetActive(false);
                 Debug.Log(SaveProgress.PlayerSaved);
             }
             else

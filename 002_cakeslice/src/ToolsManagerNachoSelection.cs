@@ -4,7 +4,7 @@ public class ToolsManagerNachoSelection : ToolsParticleManager
 {
 	public override void ShootShovelParticles()
 	{
-		Transform transform = GameObject.Find("ParticlesGeneratorNacho").transform;
-		Object.Instantiate(shovelParticles, transform.position, transform.rotation);
+		Transform generator = GameObject.Find("ParticlesGeneratorNacho").transform;
+		Instantiate(shovelParticles, generator.position, generator.rotation);
 	}
 }

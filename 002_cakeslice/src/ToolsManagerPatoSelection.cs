@@ -4,7 +4,7 @@ public class ToolsManagerPatoSelection : ToolsParticleManager
 {
 	public override void ShootHammerParticles()
 	{
-		Transform transform = GameObject.Find("ParticlesGeneratorPato").transform;
-		Object.Instantiate(hammerParticles, transform.position, transform.localRotation);
+		Transform generator = GameObject.Find("ParticlesGeneratorPato").transform;
+		Instantiate(hammerParticles, generator.position, generator.localRotation);
 	}
 }

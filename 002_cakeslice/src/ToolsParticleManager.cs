@@ -22,14 +22,14 @@ public class ToolsParticleManager : MonoBehaviour
 
 	public virtual void ShootShovelParticles()
 	{
-		Transform transform = GameObject.Find("ParticlesGenerator").transform;
-		Object.Instantiate(shovelParticles, transform.position, transform.rotation);
+		Transform generator = GameObject.Find("ParticlesGenerator").transform;
+		Instantiate(shovelParticles, generator.position, generator.rotation);
 	}
 
 	public virtual void ShootHammerParticles()
 	{
-		Transform transform = GameObject.Find("ParticlesGenerator").transform;
-		Object.Instantiate(hammerParticles, transform.position, transform.localRotation);
+		Transform generator = GameObject.Find("ParticlesGenerator").transform;
+		Instantiate(hammerParticles, generator.position, generator.localRotation);
 		FXManager.Instance.Play(FXManager.SFX.PALA, looped: false, 0.5f);
 	}
 

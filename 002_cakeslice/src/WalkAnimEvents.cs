@@ -6,7 +6,7 @@ public class WalkAnimEvents : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		playerControl = base.transform.parent.transform.parent.GetComponent<PlayerControl>();
+		playerControl = transform.parent.parent.GetComponent<PlayerControl>();
 	}
 
 	public virtual void WalkNoise()

@@ -23,7 +23,7 @@ public class cuboExcavar : MonoBehaviour {
         playerControl = GameObject.Find("Player").GetComponent<PlayerControl>();
         playerControl.OnDigged += OnDiggedGround;
 
-		stepDirt = Instantiate(tierraExcavada, transform.position, Quaternion.identity) as GameObject;
+		stepDirt = Instantiate(tierraExcavada, transform.position, Quaternion.identity);
 		stepDirt.transform.localScale = new Vector3(0.3f,0.3f,0.3f);
 		stepDirt.SetActive(false);
 	}
@@ -65,7 +65,7 @@ public class cuboExcavar : MonoBehaviour {
 				stepDirt=null;
 			}
 
-			GameObject groundCube = Instantiate(tierraExcavada, transform.position, Quaternion.identity) as GameObject;
+			Instantiate(tierraExcavada, transform.position, Quaternion.identity);
 			
             playerControl.OnDigged -= OnDiggedGround;
     	}
