@@ -59,10 +59,10 @@ public class BaseTerrainTool : MonoBehaviour
     private void GetDirt()
     {
         _dirtObjects.Clear();
-        GameObject[] _dirt = GameObject.FindGameObjectsWithTag("Dirt");
-        for (int i = 0; i < _dirt.Length; i++)
+        GameObject[] dirt = GameObject.FindGameObjectsWithTag("Dirt");
+        for (int i = 0; i < dirt.Length; i++)
         {
-            _dirtObjects.Add(_dirt[i]);
+            _dirtObjects.Add(dirt[i]);
         }
     }
 
@@ -193,14 +193,14 @@ public class BaseTerrainTool : MonoBehaviour
 
     private void GetObjectsInRadius(Transform dustPiece)
     {
-        int currentType = 0;
-        switch ((int)_type)
+        int layerIndex = 0;
+        switch (_type)
         {
-            case 0:
-                currentType = 0;
+            case ToolTypes.Pala:
+                layerIndex = 0;
                 break;
-            case 1:
-                currentType = 1;
+            case ToolTypes.Pico:
+                layerIndex = 1;
                 break;
         }
 
@@ -210,7 +210,7 @@ public class BaseTerrainTool : MonoBehaviour
             case ToolTypes.Pala:
             case ToolTypes.Pico:
             case ToolTypes.Martillo:
-                _dustRocks = _terrain.GetLayerAt(currentType);
+                _dustRocks = _terrain.GetLayerAt(layerIndex);
                 break;
             case ToolTypes.CepilloChico:
             case ToolTypes.CepilloGrande:

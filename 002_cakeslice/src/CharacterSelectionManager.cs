@@ -21,7 +21,6 @@ public class CharacterSelectionManager : MonoBehaviour
     {
         if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
         {
-            Vector2 delta = Input.GetTouch(0).deltaPosition;
             SetCharacterSelected();
         }
         else

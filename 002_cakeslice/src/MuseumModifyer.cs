@@ -77,14 +77,14 @@ public class MuseumModifyer : SceneModifyer {
 
     private void ShowCharactersClapping()
     {
-        Dialogable[] objs = Resources.FindObjectsOfTypeAll(typeof(Dialogable)) as Dialogable[];
+        Dialogable[] characters = Resources.FindObjectsOfTypeAll(typeof(Dialogable)) as Dialogable[];
 
-        foreach (Dialogable i in objs)
+        foreach (Dialogable character in characters)
         {
-            i.gameObject.SetActive(true);
-            if (i.name != "aurelio")
+            character.gameObject.SetActive(true);
+            if (character.name != "aurelio")
             {
-                i.Clap();
+                character.Clap();
             }
         }
 
@@ -116,12 +116,11 @@ public class MuseumModifyer : SceneModifyer {
 
     IEnumerator Fade(float time, Color original, Color target)
     {
-        Color newColor = original;
         float elapsedTime = 0;
 
         while (elapsedTime < time)
         {
-            Color step = Color.Lerp(newColor, target, elapsedTime / time);
+            Color step = Color.Lerp(original, target, elapsedTime / time);
             elapsedTime += Time.deltaTime;
             blackFade.GetComponent<Image>().color = step;
             yield return new WaitForEndOfFrame();

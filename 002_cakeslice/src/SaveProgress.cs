@@ -103,21 +103,21 @@ public static class SaveProgress {
                 List<JSONObject> actions = null;
                 for (int j1 = 0; j1 < milestonesList.Count; j1++) {
                     actions = milestonesList[j1].GetField ("actions").list;
-                    GameAction[] ac = new GameAction[actions.Count];
+                    GameAction[] gameActions = new GameAction[actions.Count];
                     for (int k = 0; k < actions.Count; k++) {
-                        ac[k] = FactoryGameAction (actions[k]);
+                        gameActions[k] = FactoryGameAction (actions[k]);
                     }
-                    milestones[j1] = new Milestone (ac);
+                    milestones[j1] = new Milestone (gameActions);
                 }
                 List<JSONObject> keys = questList[i].GetField ("dialogKeysUsed").list;
-                List<string> dk = new List<string> ();
+                List<string> dialogKeys = new List<string> ();
                 for (int h = 0; h < keys.Count; h++) {
-                    dk.Add (keys[h].str);
+                    dialogKeys.Add (keys[h].str);
                 }
                 bool blockOthers = questList[i].GetField ("blockOthers").b;
-                GameAction ga = FactoryGameAction (questList[i].GetField ("actionStart"));
-                GameAction gb = FactoryGameAction (questList[i].GetField ("actionEnd"));
-                Quest quest = new Quest (questList[i].GetField ("name").str, (int) questList[i].GetField ("id").i, questList[i].GetField ("startPlace").str, milestones, dk, blockOthers, ga, gb);
+                GameAction actionStart = FactoryGameAction (questList[i].GetField ("actionStart"));
+                GameAction actionEnd = FactoryGameAction (questList[i].GetField ("actionEnd"));
+                Quest quest = new Quest (questList[i].GetField ("name").str, (int) questList[i].GetField ("id").i, questList[i].GetField ("startPlace").str, milestones, dialogKeys, blockOthers, actionStart, actionEnd);
                 return quest;
             }
         }
@@ -261,13 +261,13 @@ public static class SaveProgress {
     }
 
     public static Dictionary<string, AlbumNode> GetAlbumNodes () {
-        string[] serialieList = PlayerPrefsX.GetStringArray ("album");
-        if (serialieList == null) {
+        string[] serializedList = PlayerPrefsX.GetStringArray ("album");
+        if (serializedList == null) {
             return null;
         }
         Dictionary<string, AlbumNode> list = new Dictionary<string, AlbumNode> ();
-        for (int i = 0; i < serialieList.Length; i++) {
-            AlbumNode an = JsonUtility.FromJson<AlbumNode> (serialieList[i]);
+        for (int i = 0; i < serializedList.Length; i++) {
+            AlbumNode an = JsonUtility.FromJson<AlbumNode> (serializedList[i]);
             list.Add (an.Name, an);
         }
         albumNodes = list;
@@ -515,17 +515,16 @@ public static class SaveProgress {
     /// </summary>
     public static bool[] GetLocationsList () {
 
-        bool[] list = new bool[9];
-        list = PlayerPrefsX.GetBoolArray ("unlockedLocations");
+        bool[] list = PlayerPrefsX.GetBoolArray ("unlockedLocations");
         if (list.Length == 0) {
-            bool[] _list = new bool[9];
+            bool[] defaults = new bool[9];
 
             for (int i = 0; i < 9; i++) {
-                _list[i] = i == 5 ? true : false;
+                defaults[i] = i == (int)Location.LocationPoints.Cordobes;
             }
 
 
-            list = _list;
+            list = defaults;
             PlayerPrefsX.SetBoolArray ("unlockedLocations", list);
         }
 
@@ -548,12 +547,12 @@ public static class SaveProgress {
     public static bool[] GetVisitedLocations () {
         bool[] list = PlayerPrefsX.GetBoolArray ("visitedLocations");
         if (list.Length == 0) {
-            bool[] _list = new bool[9];
+            bool[] defaults = new bool[9];
 
             for (int i = 0; i < 9; i++) {
-                _list[i] = i == 8 ? true : false;
+                defaults[i] = i == (int)Location.LocationPoints.Montevideo;
             }
-            list = _list;
+            list = defaults;
             PlayerPrefsX.SetBoolArray ("visitedLocations", list);
 
         }

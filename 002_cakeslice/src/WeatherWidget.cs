@@ -17,8 +17,8 @@ public class WeatherWidget : MonoBehaviour
     void Awake()
     {
         _transform = this.transform;
-        Transform backgorund = _transform.Find("_bg");
-        _text = backgorund.Find("_text").GetComponent<Text>();
+        Transform background = _transform.Find("_bg");
+        _text = background.Find("_text").GetComponent<Text>();
     }
 
     void Start()
@@ -29,9 +29,8 @@ public class WeatherWidget : MonoBehaviour
 
     void GetLocationWeathers()
     {
-        // The saved list replaces this array, and its flags are read by child order.
-        bool[] locationsList = new bool[9];
-        locationsList = SaveProgress.GetLocationsList();
+        // The saved flags are read by child order.
+        bool[] locationsList = SaveProgress.GetLocationsList();
         Location l;
         int index = 0;
         string text = null;
