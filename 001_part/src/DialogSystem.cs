@@ -195,7 +195,7 @@ public class GameDialogManager : MonoBehaviour
         _container.gameObject.SetActive(isActive);
 
         Transform textImage = _container.Find("DialogTextImage");
-        Transform text = textImage.Find("txtDialog");
+        Transform txtDialog = textImage.Find("txtDialog");
         Transform txtAvatarName = _container.Find("txtAvatarName");
 
         Transform yesButton = _container.Find("yesButton");
@@ -228,7 +228,7 @@ public class GameDialogManager : MonoBehaviour
         noButton.GetComponent<Image>().enabled = false;
 
         avatarName = txtAvatarName.gameObject.GetComponent<Text>();
-        avatarDialog = text.gameObject.GetComponent<Text>();
+        avatarDialog = txtDialog.gameObject.GetComponent<Text>();
     }
 
     void AddLoadedDialogs()
@@ -358,12 +358,12 @@ public class GameDialogManager : MonoBehaviour
     /// <summary>
     /// Get the dialogs by Id
     /// </summary>
-    /// <param name="index">Id Value</param>
-    public CharacterDialog GetDialogById(int index)
+    /// <param name="id">Id Value</param>
+    public CharacterDialog GetDialogById(int id)
     {
         foreach (CharacterDialog dialog in altDialogs)
         {
-            if (dialog.id == index)
+            if (dialog.id == id)
             {
                 return dialog;
             }
@@ -374,12 +374,12 @@ public class GameDialogManager : MonoBehaviour
     /// <summary>
     /// Get the dialogs by key
     /// </summary>
-    /// <param name="index">Key Value</param>
-    public CharacterDialog GetDialogByKey(string index)
+    /// <param name="key">Key Value</param>
+    public CharacterDialog GetDialogByKey(string key)
     {
         foreach (CharacterDialog dialog in altDialogs)
         {
-            if (dialog.key == index)
+            if (dialog.key == key)
             {
                 return dialog;
             }
@@ -450,10 +450,10 @@ public class GameDialogManager : MonoBehaviour
             yield return new WaitForSeconds(delay);
         }
 
-        ProccessAfterDialog();
+        ProcessAfterDialog();
     }
 
-    private void ProccessAfterDialog()
+    private void ProcessAfterDialog()
     {
         dialogIsOver = true;
         if (isIndividual && currAltDialog.question)

@@ -24,10 +24,10 @@ public class CardBehaviour : MonoBehaviour {
         GameObject.Find("CharacterSelectionManager").GetComponent<CharacterSelectionManager>().CharacterSelected += OnCharacterSelected;
         if (lookAtCamera)
         {
-            Vector3 targetPostion =  GameObject.Find("Main Camera").transform.position;
+            Vector3 targetPosition =  GameObject.Find("Main Camera").transform.position;
 
-            targetPostion.y = 0;
-            this.transform.LookAt(targetPostion);
+            targetPosition.y = 0;
+            this.transform.LookAt(targetPosition);
         }
         iTween.RotateBy(this.gameObject, iTween.Hash("y", .04 * rotationDirection, "time", 3, "easeType", "easeInOutQuad", "loopType", "pingPong", "delay", .5));
     }

@@ -57,7 +57,7 @@ public class GestureTutorial : MonoBehaviour {
 
         // Both children must exist under these names, because the results are used without a
         // check.
-        _bg = _transform.Find("_background").GetComponent<Image>();;
+        _bg = _transform.Find("_background").GetComponent<Image>();
         _gestures = _transform.Find("_images");
 
         _target = null;
@@ -84,7 +84,7 @@ public class GestureTutorial : MonoBehaviour {
         _transform.position = _initPosition;
         _waypointIndex = 0;
         _waypointCount = _points.childCount;
-        _target = GetWaypointPosition(_waypointIndex);
+        _target = GetWaypoint(_waypointIndex);
 
         if(_target)
         {
@@ -110,18 +110,18 @@ public class GestureTutorial : MonoBehaviour {
 
         if (_waypointIndex < _waypointCount)
         {
-            _target = GetWaypointPosition(_waypointIndex);
+            _target = GetWaypoint(_waypointIndex);
 
             if(_target)
             {
-                float _desiredX = _target.localPosition.x;
-                float _desiredY = _target.localPosition.y;
+                float desiredX = _target.localPosition.x;
+                float desiredY = _target.localPosition.y;
 
                 // The waypoint's localPosition, not its world position, is used as this object's
                 // local target ("islocal").
                 iTween.MoveTo(gameObject, iTween.Hash(
-                    "x", _desiredX,
-                    "y", _desiredY,
+                    "x", desiredX,
+                    "y", desiredY,
                     "time", moveTime,
                     "easeType", "easeInOutQuad",
                     "islocal", true,
@@ -170,7 +170,7 @@ public class GestureTutorial : MonoBehaviour {
         _isMoving = false;
     }
 
-    private Transform GetWaypointPosition(int index)
+    private Transform GetWaypoint(int index)
     {
         return _points.GetChild(index);
     }

@@ -12,10 +12,10 @@ public class jose : Dialogable
     protected override void Start()
     {
         base.Start();
-        HasItem();
+        CheckDigPermit();
     }
 
-    void HasItem(){
+    void CheckDigPermit(){
         Debug.Log("Player has item hammer " + player.HasItem("hammer"));
         Debug.Log("Player has permit hammer " + SaveProgress.GetPermit("hammer"));
         if (!player.HasItem("hammer") || !SaveProgress.GetPermit("hammer") )

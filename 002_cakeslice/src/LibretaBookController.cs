@@ -39,10 +39,10 @@ public class LibretaBookController : MonoBehaviour
         AlbumNode node = SaveProgress.GetAlbumNode(albumNodeName);
         if (node != null)
         {
-            Categoria catetoryTo = theLibretaManager.GetCategoriaByName(node.Category);
-            if (catetoryTo != null)
+            Categoria categoryTo = theLibretaManager.GetCategoriaByName(node.Category);
+            if (categoryTo != null)
             {
-                catetoryTo.OnTouchedCategoria(null);
+                categoryTo.OnTouchedCategoria(null);
                 Marcador markerTo = theLibretaManager.GetMarcadorByName(node.Marker);
 
                 if (markerTo != null)

@@ -158,8 +158,8 @@ public class LibretaManager : HojasController {
 
     private void GoMap()
     {
-        GameObject notebooktManager = GameObject.Find("NotebookManager");
-        if (notebooktManager)
+        GameObject notebookManager = GameObject.Find("NotebookManager");
+        if (notebookManager)
             GameObject.Find("NotebookManager").GetComponent<NotebookManager>().ShowAlbum(false);
         else
             GameObject.Find("notebook").SetActive(false);
@@ -202,8 +202,8 @@ public class LibretaManager : HojasController {
             if (id >= this.categoriaSelected.marcadoresQuantity)
             {
 
-                int currentCat = this.categoriaSelected.CategoriaNum + 1;
-                if (currentCat >= this.categorias.Length)
+                int nextCatNum = this.categoriaSelected.CategoriaNum + 1;
+                if (nextCatNum >= this.categorias.Length)
                 {
                     Categoria cat1 = this.categorias[0];
                     return cat1.Marcadores[0];
@@ -222,8 +222,8 @@ public class LibretaManager : HojasController {
             int id = this.currentMarcador.MarcadorNum - 1;
             if (id < 0)
             {
-                int currentCat = this.categoriaSelected.CategoriaNum - 1;
-                if (currentCat < 0)
+                int previousCatNum = this.categoriaSelected.CategoriaNum - 1;
+                if (previousCatNum < 0)
                 {
                     Categoria cat1 = this.categorias[this.categorias.Length - 1];
                     return cat1.Marcadores[cat1.marcadoresQuantity - 1];

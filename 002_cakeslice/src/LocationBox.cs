@@ -33,29 +33,29 @@ public class LocationBox : MonoBehaviour
 		_locationName = location.Name;
 		_locationWeather = location.Weather;
 
-		int _climateIcon = 0;
+		int climateIcon = 0;
 
 		switch (location.GetWeatherType)
 		{
 			case Location.WeatherTypes.Sunny:
-				_climateIcon = 0;
+				climateIcon = 0;
 				break;
 
 			case Location.WeatherTypes.PartlyCloudy:
-				_climateIcon = 2;
+				climateIcon = 2;
 				break;
 
 			case Location.WeatherTypes.Cloudy:
-				_climateIcon = 1;
+				climateIcon = 1;
 				break;
 
 			case Location.WeatherTypes.Rain:
-				_climateIcon = 3;
+				climateIcon = 3;
 				break;
 		}
 
 		HideWeatherIcons();
-		var weatherIcon = _climates.GetChild(_climateIcon).gameObject;
+		var weatherIcon = _climates.GetChild(climateIcon).gameObject;
 		weatherIcon.SetActive(true);
 		iTween.Stop(weatherIcon);
 		StartCoroutine(StartRotationRoutine(weatherIcon));

@@ -108,12 +108,12 @@ public class MapManager : MonoBehaviour
             var current = toVisit.Dequeue();
             if (current == null) continue;
 
-            foreach (var neigbour in current.outs)
+            foreach (var neighbour in current.outs)
             {
-                if (!visited.ContainsKey(neigbour.waypoint))
+                if (!visited.ContainsKey(neighbour.waypoint))
                 {
-                    toVisit.Enqueue(neigbour.waypoint);
-                    visited.Add(neigbour.waypoint, current);
+                    toVisit.Enqueue(neighbour.waypoint);
+                    visited.Add(neighbour.waypoint, current);
                 }
             }
         }
@@ -137,8 +137,8 @@ public class MapManager : MonoBehaviour
         var remainingDistance = Vector3.Distance(_nextPosition, car.position);
         
         car.position = Vector3.MoveTowards(car.position, _nextPosition, Time.deltaTime * carSpeed);
-        Quaternion _rotation = Quaternion.LookRotation(_nextPosition - car.position);
-        car.rotation = Quaternion.Slerp(car.rotation, _rotation, Time.deltaTime * carRotationSpeed / remainingDistance);
+        Quaternion targetRotation = Quaternion.LookRotation(_nextPosition - car.position);
+        car.rotation = Quaternion.Slerp(car.rotation, targetRotation, Time.deltaTime * carRotationSpeed / remainingDistance);
 
         if (remainingDistance <= _waypointRange)
         {
@@ -287,11 +287,11 @@ public class MapManager : MonoBehaviour
     void LoadLocationScene()
     {
         var sceneToLoad = (SceneLoader.Scenes)(-1);
-        var currentWaypoint = SaveProgress.GetLocation();
+        var savedFormation = SaveProgress.GetLocation();
 
         if (!sceneLoader) sceneLoader = GameObject.Find("SceneLoader").GetComponent<SceneLoader>();
         
-        switch ((Location.Formations)currentWaypoint)
+        switch ((Location.Formations)savedFormation)
         {
             case Location.Formations.Colonia:
                 sceneToLoad = SceneLoader.Scenes.Map_1_Colonia;
@@ -330,9 +330,9 @@ public class MapManager : MonoBehaviour
 
     void ShowLocationStatus()
     {
-        var _locationStatus = locationStatus.transform;
-        var _target = navigationPoints.GetChild(currentLocation.transform.GetSiblingIndex());
-        _locationStatus.position = new Vector3(_target.position.x, _target.position.y + 3, _target.position.z + 3);
+        var statusTransform = locationStatus.transform;
+        var navigationPoint = navigationPoints.GetChild(currentLocation.transform.GetSiblingIndex());
+        statusTransform.position = new Vector3(navigationPoint.position.x, navigationPoint.position.y + 3, navigationPoint.position.z + 3);
         locationStatus.GetComponent<LocationBox>().SetLocation(currentLocation);
     }
 

@@ -200,16 +200,16 @@ public class Marcador : MonoBehaviour
         }
     }
 
-    public void OnSwipedPage(HojasController pages, string direction)
+    public void OnSwipedPage(HojasController controller, string direction)
     {
-        LibretaManager lm = (LibretaManager)pages;
+        LibretaManager lm = (LibretaManager)controller;
         Marcador currentMarcador = lm.CurrentMarcador;
         int pageActive = this.pagesActive[0];
         if (this == currentMarcador)
         {
-            if (!pages.MessageReceived)
+            if (!controller.MessageReceived)
             {
-                pages.MessageReceived = true;
+                controller.MessageReceived = true;
                 int nextPage = 0;
                 if (direction == "right")
                 {

@@ -17,10 +17,10 @@ public class Paleontologo : Dialogable
     {
         base.Start();
         _name = name.ToLower();
-        HasItem();
+        CheckDigPermit();
     }
 
-    void HasItem()
+    void CheckDigPermit()
     {
         if (!player.HasItem("bigbrush") || !SaveProgress.GetPermit("bigbrush") ) 
         { 

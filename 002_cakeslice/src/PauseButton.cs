@@ -130,8 +130,8 @@ public class PauseButton : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            var _buttonPos = _buttons[i];
-            _buttonPos.transform.localPosition = new Vector2(0, _buttonPositions[i]);
+            var button = _buttons[i];
+            button.transform.localPosition = new Vector2(0, _buttonPositions[i]);
         }
     }
 

@@ -21,8 +21,8 @@ public class PooledSound : MonoBehaviour {
 	}
 
 	public static PooledSound Create(){
-		GameObject loadingPanel_ = new GameObject ("PooledSound");      
-		return loadingPanel_.AddComponent<PooledSound>();
+		GameObject soundObject = new GameObject ("PooledSound");      
+		return soundObject.AddComponent<PooledSound>();
 	}
 
 	void Awake () {

@@ -26,11 +26,11 @@ public class PopupManager : MonoBehaviour
         {
             if (instance == null)
             {
-                GameObject iconObject = Instantiate(Resources.Load("Prefabs/Managers/PopupManager")) as GameObject;
+                GameObject managerObject = Instantiate(Resources.Load("Prefabs/Managers/PopupManager")) as GameObject;
                 
-                instance = iconObject.GetComponent<PopupManager>();
+                instance = managerObject.GetComponent<PopupManager>();
                 instance.name = "PopupManager";
-                DontDestroyOnLoad(iconObject);
+                DontDestroyOnLoad(managerObject);
             }
             return instance;
         }
@@ -45,11 +45,11 @@ public class PopupManager : MonoBehaviour
     private PopupAbstract currentPopup;
     
 
-    public void AddPopup(PopupType typeName, string message)
+    public void AddPopup(PopupType type, string message)
     {	
 		GameObject canvas=GameObject.FindGameObjectWithTag("Canvas");
 		GameObject popup=null;
-        switch (typeName)
+        switch (type)
         {
             case PopupType.PRIMARY_QUEST:
             	popup = Instantiate<GameObject>(popupPrimaryPrefab, popupPrimaryPrefab.transform.position, Quaternion.identity);

@@ -179,19 +179,19 @@ public class ProgressManager : MonoBehaviour
     }
 
 	void UnlockAllLocations(){
-		List<int> locationStrings = new List<int> ();
-		locationStrings.Add ((int)Location.LocationPoints.Montevideo);
+		List<int> locations = new List<int> ();
+		locations.Add ((int)Location.LocationPoints.Montevideo);
 
-		locationStrings.Add ((int)Location.LocationPoints.Colonia);
-		locationStrings.Add ((int)Location.LocationPoints.Guichon);
-		locationStrings.Add ((int)Location.LocationPoints.Cordobes);
-		locationStrings.Add ((int)Location.LocationPoints.Mangrullo);
-		locationStrings.Add ((int)Location.LocationPoints.ValleEden);
-		locationStrings.Add ((int)Location.LocationPoints.SanGregorio);
-		locationStrings.Add ((int)Location.LocationPoints.Sauce);
-		locationStrings.Add ((int)Location.LocationPoints.Raigon);
+		locations.Add ((int)Location.LocationPoints.Colonia);
+		locations.Add ((int)Location.LocationPoints.Guichon);
+		locations.Add ((int)Location.LocationPoints.Cordobes);
+		locations.Add ((int)Location.LocationPoints.Mangrullo);
+		locations.Add ((int)Location.LocationPoints.ValleEden);
+		locations.Add ((int)Location.LocationPoints.SanGregorio);
+		locations.Add ((int)Location.LocationPoints.Sauce);
+		locations.Add ((int)Location.LocationPoints.Raigon);
 
-		foreach (int location in locationStrings) {
+		foreach (int location in locations) {
 			SaveProgress.UnlockNextLocation (location);
 		}
 	}
@@ -202,36 +202,36 @@ public class ProgressManager : MonoBehaviour
     /// </summary>
     void CheckUnlockLocations() 
     {
-        List<int> locationStrings = new List<int>();
+        List<int> locations = new List<int>();
         if (currentQuest == null)
             return;
         switch(currentQuest.id){
             case 1:
-                locationStrings.Add((int)Location.LocationPoints.Colonia);
+                locations.Add((int)Location.LocationPoints.Colonia);
                 break;
             case 2:
-                locationStrings.Add((int)Location.LocationPoints.Montevideo);
+                locations.Add((int)Location.LocationPoints.Montevideo);
                 break;
             case 3:
-                locationStrings.Add((int)Location.LocationPoints.Guichon);
+                locations.Add((int)Location.LocationPoints.Guichon);
                 break;
             case 5:
-                locationStrings.Add((int)Location.LocationPoints.Cordobes);
+                locations.Add((int)Location.LocationPoints.Cordobes);
                 break;
             case 8:
-                locationStrings.Add((int)Location.LocationPoints.ValleEden);
+                locations.Add((int)Location.LocationPoints.ValleEden);
                 break;
             case 9:
-                locationStrings.Add((int)Location.LocationPoints.Sauce);
+                locations.Add((int)Location.LocationPoints.Sauce);
                 break;
             case 10:
-                locationStrings.Add((int)Location.LocationPoints.Raigon);
-                locationStrings.Add((int)Location.LocationPoints.SanGregorio);
+                locations.Add((int)Location.LocationPoints.Raigon);
+                locations.Add((int)Location.LocationPoints.SanGregorio);
                 break;
 
         }
 
-        foreach (int location in locationStrings)
+        foreach (int location in locations)
         {
             SaveProgress.UnlockNextLocation(location);
         }

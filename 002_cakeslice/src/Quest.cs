@@ -176,10 +176,10 @@ public class Quest
         return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.ToLower() == startPlace;
     }
 
-    public void SetThiefGuilty(string n)
+    public void SetThiefGuilty(string guilty)
     {
-        actionEnd.name = n;
-        milestones[0].actions[0].name = n;
+        actionEnd.name = guilty;
+        milestones[0].actions[0].name = guilty;
         SaveProgress.SaveQuest(this);
     }
 }

@@ -23,8 +23,8 @@ public class RearWheelDrive : MonoBehaviour
     /// </summary>
     private Vector3 targetPosition = new Vector3(0, 0, 0);
     private float currentSpeed;
-    private float decellarationSpeed = 500f;
-    private bool breaking = false;
+    private float decelerationSpeed = 500f;
+    private bool braking = false;
     /// <summary>
     /// True while idle; Update only navigates while this is false.
     /// </summary>
@@ -56,7 +56,7 @@ public class RearWheelDrive : MonoBehaviour
         }
     }
 
-    //Manda a llamar a NaviagateToPoint para hacer el recorrido en cada frame
+    //Manda a llamar a NavigateToPoint para hacer el recorrido en cada frame
     public void Update()
     {
         if (!vehicleArrives) {
@@ -87,7 +87,7 @@ public class RearWheelDrive : MonoBehaviour
             if (localTarget.magnitude < DeltaMagnitude)
             {
                 // Braking stays on until resetTarget clears it.
-                breaking = true;
+                braking = true;
             }
 
             //Calcula la diferencia entre las posiciones
@@ -122,13 +122,13 @@ public class RearWheelDrive : MonoBehaviour
                 {
                     //Se le aplica la fuerza, pero si los frenos estan activados tendra el valor de la Deceleracion y el carro se detendra
                     wheel.motorTorque = torque;
-                    if (!breaking)
+                    if (!braking)
                     {
                         wheel.brakeTorque = 0;
                     }
                     else
                     {
-                        wheel.brakeTorque = decellarationSpeed;
+                        wheel.brakeTorque = decelerationSpeed;
                         // While braking, a speed under 0.8 counts as arrival.
                         if (carRigid.velocity.magnitude < 0.8)
                         {
@@ -161,7 +161,7 @@ public class RearWheelDrive : MonoBehaviour
 		cam.SetState(CameraManager.CameraStates.Normal);
         targetPosition = Vector3.zero;
         vehicleArrives = true;
-        breaking = false;
+        braking = false;
         GameDialogManager.Instance.OnQuestionOver += OnDialogComplete;
         GameDialogManager.Instance.ShowDialog("ask_fossils_formation", true);
     }
