@@ -20,7 +20,7 @@ public class SaveImageController : MonoBehaviour
 	    AndroidJavaObject currentActivity 	= ajc.GetStatic<AndroidJavaObject>("currentActivity");
 
 	    AndroidJavaClass javaClass 	= new AndroidJavaClass("unity3d.telronia.com.unityplugin.SaveImageActivity");
-	    string s 	= javaClass.CallStatic<string>("SaveImageToGallery", currentActivity, name, bytes);
+	    javaClass.CallStatic<string>("SaveImageToGallery", currentActivity, name, bytes);
 
 	    if(null != ImageSaved)
 		ImageSaved();

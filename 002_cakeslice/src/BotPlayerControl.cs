@@ -197,14 +197,14 @@ public class BotPlayerControl : PlayerControl
             // shows Pato and uses patoAnim. A null save leaves the avatars and anim unchanged.
             if (SaveProgress.PlayerSaved.Name == SaveProgress.Player.Pato.ToString())
             {
-                shownAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
-                hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+                shownAvatar = transform.Find("AvatarContainer").Find("Nacho").gameObject;
+                hiddenAvatar = transform.Find("AvatarContainer").Find("Pato").gameObject;
                 anim = nachoAnim;
             }
             else
             {
-                shownAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
-                hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+                shownAvatar = transform.Find("AvatarContainer").Find("Pato").gameObject;
+                hiddenAvatar = transform.Find("AvatarContainer").Find("Nacho").gameObject;
                 anim = patoAnim;
             }
             shownAvatar.SetActive(true);

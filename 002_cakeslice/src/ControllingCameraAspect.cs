@@ -5,7 +5,7 @@ public class ControllingCameraAspect : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
     {
-        float targetaspect = 1.7777778f;
+        float targetaspect = 16f / 9f;
         float windowaspect = (float)Screen.width / (float)Screen.height;
         float scaleheight = windowaspect / targetaspect;
         Camera cam = GetComponent<Camera>();

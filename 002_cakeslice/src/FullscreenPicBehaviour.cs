@@ -20,7 +20,7 @@ public class FullscreenPicBehaviour : MonoBehaviour
     {
         if (saveButton == null)
         {
-            saveButton = GameObject.Find("DownloadImage").gameObject;
+            saveButton = GameObject.Find("DownloadImage");
             saveButton.SetActive(false);
         }
     }

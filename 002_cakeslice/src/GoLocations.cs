@@ -82,7 +82,7 @@ public class GoLocations : MonoBehaviour
 				{
 					GameObject go = hit.collider.gameObject;
 					int selectedLocationWayPoint = go.transform.GetSiblingIndex();
-					currentLocation = go.gameObject.GetComponent<Location>();
+					currentLocation = go.GetComponent<Location>();
                     PlayerPrefs.SetInt("Temp Location", (int)currentLocation.currentFormation);
 					goToPoint(selectedLocationWayPoint);
 				}

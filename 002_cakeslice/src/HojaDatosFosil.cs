@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 public class HojaDatosFosil : HojaAbs
 {
-    public HojaDatosFosil() : base() { }
-
     public override void Start()
     {
     }

@@ -215,8 +215,7 @@ public class LibretaBookController : MonoBehaviour
 
     public bool IsPageUnlocked(string name)
     {
-        bool retVal = SaveProgress.IsPageUnlocked(name);
-        return retVal;
+        return SaveProgress.IsPageUnlocked(name);
     }
 
     public void UpdateSprites()

@@ -40,15 +40,13 @@ public class MuseumFossils : MonoBehaviour
 
     private void LoadFossils()
     {
-        int j = 1;
         foreach (Transform child in _fossilsContainer)
         {
             if (SaveProgress.GetAlbumNode(child.name.ToLower()).Unlocked)
             {
                 child.gameObject.SetActive(true);
-                iTween.MoveBy(child.transform.Find("FossilPoint").gameObject, iTween.Hash("y", 0.2f, "easeType", "easeInOutQuad", "loopType", "pingPong", "delay", 0f));
+                iTween.MoveBy(child.Find("FossilPoint").gameObject, iTween.Hash("y", 0.2f, "easeType", "easeInOutQuad", "loopType", "pingPong", "delay", 0f));
             }
-            j++;
         }
     }
 
@@ -113,12 +111,12 @@ public class MuseumFossils : MonoBehaviour
     {
         for (int i = 0; i < fossilGallery.childCount; i++)
         {
-            if (fossilGallery.GetChild(i).transform.name == name)
+            if (fossilGallery.GetChild(i).name == name)
             {
-                fossilViewer.toRotate = (fossilGallery.GetChild(i)).gameObject;
+                fossilViewer.toRotate = fossilGallery.GetChild(i).gameObject;
                 fossilGallery.GetChild(i).gameObject.SetActive(true);
                 closeGallery.transform.gameObject.SetActive(true);
-                fossilGalleryBackground.transform.gameObject.SetActive(true);
+                fossilGalleryBackground.SetActive(true);
                 WriteDinoName(FossilName.FixName(fossilGallery.GetChild(i).name.ToUpper()));
                 backButton.SetActive(false);
                 break;
@@ -131,7 +129,7 @@ public class MuseumFossils : MonoBehaviour
         backButton.SetActive(true);
         fossilViewer.toRotate.SetActive(false);
         fossilViewer.toRotate = null;
-        fossilGalleryBackground.transform.gameObject.SetActive(false);
+        fossilGalleryBackground.SetActive(false);
         closeGallery.transform.gameObject.SetActive(false);
         dinoName.gameObject.SetActive(false);
         dinoName.text = string.Empty;

@@ -58,7 +58,7 @@ public class NotebookManager : MonoBehaviour
 
         // Wait a frame so every awake and start method is called in the new scene
         yield return new WaitForFixedUpdate();
-        album = GameObject.Find("notebook").gameObject;
+        album = GameObject.Find("notebook");
         GameObject.Find("AlbumButton").GetComponent<Image>().color = new Color32(255, 255, 255, 255);
         GameObject.Find("AlbumButton").GetComponent<Button>().interactable = true;
 

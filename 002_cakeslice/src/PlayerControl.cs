@@ -124,7 +124,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		camera = GameObject.Find("Main Camera").GetComponent<Camera_in_formation>();
 		marker = Instantiate(markerPrefab);
-		marker.gameObject.transform.position = pointSelected;
+		marker.transform.position = pointSelected;
 		marker.layer = 9;
 		marker.SetActive(false);
 		SetAvatarSelected();
@@ -191,7 +191,7 @@ public class PlayerControl : MonoBehaviour
 				{
 					SetState(IDLE);
 				}
-				marker.gameObject.SetActive(false);
+				marker.SetActive(false);
 				marker.layer = 8;
 				isWalking = false;
 			}
@@ -386,7 +386,7 @@ public class PlayerControl : MonoBehaviour
 			pointSelected = hitInfo.point;
 			SetAgentDestination(pointSelected);
 			SetState(WALKING);
-			marker.gameObject.transform.position = new Vector3(pointSelected.x, pointSelected.y + 0.4f, pointSelected.z);
+			marker.transform.position = new Vector3(pointSelected.x, pointSelected.y + 0.4f, pointSelected.z);
 		}
 	}
 
@@ -478,7 +478,7 @@ public class PlayerControl : MonoBehaviour
 		SetState(IDLE);
 		if (marker)
 		{
-			marker.gameObject.SetActive(false);
+			marker.SetActive(false);
 			marker.layer = 8;
 		}
 		isWalking = false;
@@ -525,7 +525,7 @@ public class PlayerControl : MonoBehaviour
 			}
 			if (marker)
 			{
-				marker.gameObject.transform.position = pointSelected;
+				marker.transform.position = pointSelected;
 			}
 			SetAgentDestination(pointSelected);
 			OnRun();
@@ -655,14 +655,14 @@ public class PlayerControl : MonoBehaviour
 		GameObject hiddenAvatar;
 		if (SaveProgress.PlayerSaved.Name == SaveProgress.Player.Pato.ToString())
 		{
-			shownAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
-			hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
+			shownAvatar = transform.Find("AvatarContainer").Find("Pato").gameObject;
+			hiddenAvatar = transform.Find("AvatarContainer").Find("Nacho").gameObject;
 			anim = patoAnim;
 		}
 		else
 		{
-			shownAvatar = transform.Find("AvatarContainer").transform.Find("Nacho").gameObject;
-			hiddenAvatar = transform.Find("AvatarContainer").transform.Find("Pato").gameObject;
+			shownAvatar = transform.Find("AvatarContainer").Find("Nacho").gameObject;
+			hiddenAvatar = transform.Find("AvatarContainer").Find("Pato").gameObject;
 			anim = nachoAnim;
 		}
 		shownAvatar.SetActive(true);

@@ -11,7 +11,7 @@ public class EasySoundConfig{
 	/// Read only in Awake, so a change affects only sounds created afterwards.
 	/// </summary>
 	public static float MAX_PAN_DISTANCE = 5f;
-	public static AudioRolloffMode ROLLOF_FMODE = AudioRolloffMode.Linear;
+	public static AudioRolloffMode ROLLOFF_MODE = AudioRolloffMode.Linear;
 }
 
 public class PooledSound : MonoBehaviour {
@@ -30,7 +30,7 @@ public class PooledSound : MonoBehaviour {
 		// of them.
 		gameObject.AddComponent<AudioSource>();	
 		GetComponent<AudioSource>().maxDistance = EasySoundConfig.MAX_PAN_DISTANCE;
-		GetComponent<AudioSource>().rolloffMode = EasySoundConfig.ROLLOF_FMODE;
+		GetComponent<AudioSource>().rolloffMode = EasySoundConfig.ROLLOFF_MODE;
 	}
 	
 	public void Play(AudioClip clip,Vector3 pos,float volume = 1.0f){		

@@ -81,7 +81,7 @@ public class QuestProgress : MonoBehaviour
             ClearQuest();
             
             actionTemplate.SetActive(true);
-            name.GetComponent<Text>().text = q.Name.ToUpper();
+            name.text = q.Name.ToUpper();
             currentQuest = q;
 
             GameAction[] questActions = q.Milestones[0].actions;

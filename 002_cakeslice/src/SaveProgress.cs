@@ -381,7 +381,7 @@ public static class SaveProgress {
 
     public static void ResetAlbum () {
         albumNodes.Clear ();
-        PlayerPrefsX.SetStringArray ("album", new string[0] { });
+        PlayerPrefsX.SetStringArray ("album", new string[0]);
         SetAlbumNodes ();
         GetAlbumNodes ();
     }
