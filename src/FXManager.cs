@@ -45,10 +45,10 @@ public class FXManager : SoundManager {
 		get {
 
 			if (instance == null) {
-				GameObject sfm = (GameObject)Instantiate(Resources.Load("Prefabs/Managers/FXManager"));
-				instance = sfm.GetComponent<FXManager>();
+				GameObject managerObject = (GameObject)Instantiate(Resources.Load("Prefabs/Managers/FXManager"));
+				instance = managerObject.GetComponent<FXManager>();
 				instance.name = "FXManager";
-				DontDestroyOnLoad(sfm);
+				DontDestroyOnLoad(managerObject);
 			}
 
 			return instance;

@@ -78,8 +78,8 @@ public class Paleontologo : Dialogable
         if (ProgressManager.Instance.CurrentQuest.actionEnd.name == "template")
         {
             string[] guilties = { "lila", "sol", "aurelio" };
-            int randomGuilty = Random.Range(0, guilties.Length);
-            string guilty = guilties[randomGuilty];
+            int randomIndex = Random.Range(0, guilties.Length);
+            string guilty = guilties[randomIndex];
             ProgressManager.Instance.SetThiefGuilty(guilty);
 
             SaveProgress.TheftGuilty = guilty;
